@@ -1,0 +1,151 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using Microsoft.Xna.Framework.Input;
+
+namespace TagGame
+{
+    class NonossR : BaseAIEnemy
+    {
+        int countFlame;
+        string motionName;
+
+
+        public NonossR(Game game, Fenvarex.BMManager bManager, Vector3 firstPos, int birthDay)
+            : base(game, bManager)
+        {
+
+            model = new Models.SkinnedModelGameComponent(game);
+            model.Initialize(@"Model\Enemy\nonossR", firstPos, Matrix.Identity, new Vector3(6), 2f);
+            game.Components.Add(model);
+            model.ChangeAnimationClip("Walk", false);
+
+            state.Initialize();
+            state.Position = firstPos;
+            state.Radius = 50f;
+            this.birthDay = birthDay;
+
+            evolveTiming = 1;
+
+            countFlame = 0;
+            motionName = model.GetAnimationClip();
+        }
+
+        public NonossR(Game game, Fenvarex.BMManager bManager, Vector3 firstPos, float firstRotate, int birthDay)
+            : this(game, bManager, firstPos, birthDay)
+        {
+
+            state.Rotate = firstRotate;
+
+        }
+
+
+
+        public override void UpdateDaytime(State playerState)
+        {
+            base.UpdateDaytime(playerState);
+
+            countFlame = 0;
+            model.AnimationSpeed = 0;
+            model.ImageNumber = 1;
+        }
+
+
+
+
+        //状態の変化によってスピードを制御する必要があるため追加
+        protected override void SetNewStatus()
+        {
+            countFlame++;
+
+            if (motionName == "Walk")
+            {
+                model.AnimationSpeed = 2f;
+                if (countFlame < 30 / model.AnimationSpeed)
+                {
+                    moveSpeed = GameRule.EnemyMoveSpeed * countFlame / 10 * 3.6f;
+                }
+                else
+                {
+                    moveSpeed = GameRule.EnemyMoveSpeed / 20;
+                }
+            }
+            else
+            {
+                model.AnimationSpeed = 1.2f;
+                if (countFlame > 35 / model.AnimationSpeed && countFlame < 70 / model.AnimationSpeed)
+                {
+                    moveSpeed = GameRule.EnemyMoveSpeed * (70 / model.AnimationSpeed - countFlame) / 8f;
+                }
+                else
+                {
+                    moveSpeed = 0;
+                }
+
+                if (countFlame == (int)(70 / model.AnimationSpeed))
+                {
+                    moveSound = GameSound.SE.nonoss_ground;
+
+
+                    BishamonComponent bish = new BishamonComponent(bManager, game);
+
+                    bish.Initialize("nonoce3", new Vector3(state.Position.X, 1f, state.Position.Z), Matrix.Identity, new Vector3(50));
+                    bish.Run = true;
+                    game.Components.Add(bish);
+                    effects.Add(bish);
+                }
+            }
+        }
+
+
+
+        protected override void MovePatrol()
+        {
+            base.MovePatrol();
+            motionName = "Walk";
+        }
+
+        protected override void MoveStraightRun()
+        {
+            base.MoveStraightRun();
+            motionName = "Dive";
+        }
+
+        protected override void MoveRouteRun()
+        {
+            base.MoveRouteRun();
+            motionName = "Dive";
+        }
+
+        protected override void MoveNight(Vector3 playerPos)
+        {
+            base.MoveNight(playerPos);
+
+            state.Position += state.Move;
+
+            if (model.IsAnimationOver(motionName) || model.GetAnimationClip() != motionName)
+            {
+                countFlame = 0;
+                model.ChangeAnimationClip(motionName, false);
+            }
+            model.ImageNumber = 0;
+        }
+
+        public override void UpdateEffect()
+        {
+            if (motionName == "Dive")
+            {
+                if (countFlame == (int)(70 / model.AnimationSpeed))
+                {
+                    BishamonComponent bish = new BishamonComponent(bManager, game);
+
+                    bish.Initialize("nonoloce", new Vector3(state.Position.X, 1f, state.Position.Z), Matrix.Identity, new Vector3(40));
+                    bish.Run = true;
+                    game.Components.Add(bish);
+                    effects.Add(bish);
+                }
+            }
+
+        }
+
+    }
+}
