@@ -408,7 +408,7 @@ namespace TagGame
                 }
                 //移動量を算出
                 state.Move = new Vector3((float)Math.Sin(MathHelper.ToRadians(state.Rotate)), 0f, (float)Math.Cos(MathHelper.ToRadians(state.Rotate))) * moveSpeed;
-                state.Move = FieldCollision.WallsPushOutForce(State.Position, state.Move, state.Radius, BlockHitType.walker);
+                state.Move = FieldCollision.WallsPushOutForce(State.Position, state.Move, state.Radius, BlockHitType.walker, false);
                 //回避ができるなら
                 if (avoidTime <= 0)
                 {
@@ -420,7 +420,7 @@ namespace TagGame
                         avoidRotate = RouteMaker.RotateAvoid(State.Position, state.Rotate, state.Radius * 2f, 40f) * logNum;
                         state.Rotate += avoidRotate;
                         state.Move = new Vector3((float)Math.Sin(MathHelper.ToRadians(state.Rotate)), 0f, (float)Math.Cos(MathHelper.ToRadians(state.Rotate))) * moveSpeed;
-                        state.Move = FieldCollision.WallsPushOutForce(State.Position, state.Move, state.Radius, BlockHitType.walker);
+                        state.Move = FieldCollision.WallsPushOutForce(State.Position, state.Move, state.Radius, BlockHitType.walker, false);
                         avoidCount++;
                     }
                 }

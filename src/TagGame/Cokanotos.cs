@@ -32,7 +32,7 @@ namespace TagGame
     public Cokanotos(Game game, BMManager bManager, Vector3 firstPos, int birthDay)
       : base(game, bManager)
     {
-      this.model = (BaseSkinnedModelComponent) new SkinnedModelGameComponent(game);
+      this.model = (SkinnedModelGameComponent) new SkinnedModelGameComponent(game);
       ((SkinnedModelGameComponent) this.model).Initialize("Model\\Enemy\\cokanotoss", firstPos, Matrix.Identity, new Vector3(6.5f), 2f);
       game.Components.Add((IGameComponent) this.model);
       this.model.ChangeAnimationClip("Fly", false);
@@ -518,7 +518,7 @@ namespace TagGame
         bishamonComponent.Initialize("tori", this.state.Position, Matrix.CreateRotationY(MathHelper.ToRadians(this.state.Rotate)), new Vector3(100f));
         bishamonComponent.Run = true;
         this.game.Components.Add((IGameComponent) bishamonComponent);
-        this.effects.Add((BaseBehaviorEntity) bishamonComponent);
+        this.effects.Add((BishamonComponent) bishamonComponent);
       }
     }
   }

@@ -63,7 +63,7 @@ namespace TagGame
             if (GameInput.IsTiming() && paintchance && paintRate == 0.0f)
             {
                 double val = 0;
-                if (TimeManager.Day == TimeManager.DayState.Day || TimeManager.Day == TimeManager.DayState.Night)
+                if (TimeManager.Day == TimeManager.DayState.Daytime || TimeManager.Day == TimeManager.DayState.Night)
                 {
                     if (timeleft <= second)
                     {
@@ -89,7 +89,7 @@ namespace TagGame
                 paintchance = false;
             }
 
-            if (TimeManager.Day == TimeManager.DayState.Day || TimeManager.Day == TimeManager.DayState.Night)
+            if (TimeManager.Day == TimeManager.DayState.Daytime || TimeManager.Day == TimeManager.DayState.Night)
             {
                 // During a day or night phase, the bonus is cleared once 10 minus the time left
                 // reaches paintRate, but only after the lockout has ended.
@@ -122,7 +122,7 @@ namespace TagGame
             int second = (int)TimeManager.GetTimeleft()+1;
             float alpha = 0.0f;
             //昼
-            if (TimeManager.Day == TimeManager.DayState.Day && second <= 10 && second >= 4)
+            if (TimeManager.Day == TimeManager.DayState.Daytime && second <= 10 && second >= 4)
             {
                 // (1 - second + timeleft) is the fraction of the current second left, from 1 down
                 // to 0, so each digit fades out, and the square factor makes later digits fade
@@ -144,7 +144,7 @@ namespace TagGame
 
             if (alpha > 0.0f)
             {
-                if (TimeManager.Day == TimeManager.DayState.Day || TimeManager.Day == TimeManager.DayState.Night)
+                if (TimeManager.Day == TimeManager.DayState.Daytime || TimeManager.Day == TimeManager.DayState.Night)
                 {
                     spriteBatch.Draw(numbers[second - 1], TexState.rect_count, Color.White * alpha);
                 }

@@ -15,6 +15,7 @@ namespace TagGame
         AboveWaterway,  //3:通常リソース 通れなく下に流水を作る
         NoEntry,        //4:通常リソース 通れない
         AntiBird,      //5:特別リソース 鳥はここを飛行できない
+        Air,            //6:何もない
     }
     enum BlockHitType
     {

@@ -64,7 +64,7 @@ namespace TagGame
         {
             try
             {
-                return new StreamReader(@"Data\Field" + stageNumber + ".txt");
+                return new StreamReader("Data/Field" + stageNumber + ".txt");
             }
             catch (Exception e)
             {
@@ -598,7 +598,7 @@ namespace TagGame
             // the reader is left unclosed.
             try
             {
-                sr = new StreamReader(@"Data\sChip" + stageNumber + ".txt");
+                sr = new StreamReader("Data/sChip" + stageNumber + ".txt");
                 int h = 0;
                 while (sr.Peek() >= 0)
                 {

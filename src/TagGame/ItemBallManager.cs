@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Fenvarex;
 using Models;
-using Setting;
 using System;
 
 namespace TagGame
@@ -144,7 +143,7 @@ namespace TagGame
                 };
 
             //朝以外は発射できない
-            if (TimeManager.Day == Days.morning)
+            if (TimeManager.Day == TimeManager.DayState.Daytime)
             {
                 //玉を発射する
                 if (GameInput.IsShot1())
@@ -332,7 +331,7 @@ namespace TagGame
                     }
                     // Inside a field's radius, only an enemy whose buff is not Null is switched to
                     // Sonar.
-                    if (enemyState[i].Buff != State.BuffEffect.Null)
+                    if (enemyState[i].Buff != State.BuffEffect.None)
                     {
                         State edit = enemyState[i];
                         edit.Buff = State.BuffEffect.Sonar;

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
 using Models;
-using Setting;
 using Fenvarex;
 
 namespace TagGame

@@ -116,7 +116,7 @@ namespace TagGame
                 return;
             }
 
-            if (GameInput.IsShot1() && TimeManager.Day == TimeManager.DayState.Day && shot != false)
+            if (GameInput.IsShot1() && TimeManager.Day == TimeManager.DayState.Daytime && shot != false)
             {
                 model.AnimationSpeed = 3;
                 model.ChangeAnimationClip("shot", false);
@@ -363,7 +363,7 @@ namespace TagGame
         public void CheckHit(List<State> enemyState, List<State> enemyShowState)
         {
             //昼間ならば隣接時射撃
-            if (TimeManager.Day == TimeManager.DayState.Day && GameInput.IsShot1())
+            if (TimeManager.Day == TimeManager.DayState.Daytime && GameInput.IsShot1())
             {
                 // In daytime a shot snaps the player's rotation to the first live Egg within 2400
                 // units whose line to the player is not blocked for jumpers and which lies within

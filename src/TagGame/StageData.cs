@@ -127,7 +127,7 @@ namespace TagGame
 
             try
             {
-                sr = new System.IO.StreamReader("Data\\Stage" + stageNumber + ".txt");
+                sr = new System.IO.StreamReader("Data/Stage" + stageNumber + ".txt");
             }
             catch (Exception e)
             {
