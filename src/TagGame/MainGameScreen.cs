@@ -214,14 +214,6 @@ namespace TagGame
 
             Game.Components.Add(countAttack);
 
-            // loaded and drawStart are raised here, so Update and Draw can begin using the fields
-            // above while the stagePics loop below is still running on this thread.
-            loaded = true;
-            drawStart = true;
-            // Turning the loading window off here hides it before the stage pictures below have
-            // finished loading.
-            loadWindow.Run = false;
-
             // The array holds ten entries for stages 1 to 10. Draw reads it at StageNumber - 1, so
             // a stage number outside 1..10 would index past it.
             stagePics = new Texture2D[10];
@@ -231,6 +223,11 @@ namespace TagGame
                 stagePics[num-1] = content.Load<Texture2D>("Image\\UI\\day_" + num);
             }
 
+            // loaded and drawStart are raised last, once every field above is ready for Update
+            // and Draw.
+            loaded = true;
+            drawStart = true;
+            loadWindow.Run = false;
         }
 
         /// <summary>
@@ -239,9 +236,9 @@ namespace TagGame
         protected override void UnloadContent()
         {
             // If the screen is unloaded while the worker is still building the stage, the worker
-            // is aborted so it stops creating components for a screen that is going away.
+            // is left to the background so that it does not keep the program alive.
             if (loading.IsAlive)
-             loading.Abort();
+             loading.IsBackground = true;
             if (content != null)
                 content.Unload();
             content = null;

@@ -292,11 +292,11 @@ namespace TagGame
 
         protected override void UnloadContent()
         {
-            // If the screen is unloaded mid-load, the worker is aborted so that it does not keep
-            // creating components for a screen that is gone.
+            // If the screen is unloaded mid-load, the worker is left to the background so that it
+            // does not keep the program alive.
             if (loading.IsAlive)
             {
-                loading.Abort();
+                loading.IsBackground = true;
             }
 
             if (content != null)
