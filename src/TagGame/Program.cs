@@ -59,6 +59,10 @@ namespace TagGame
         {
             // The sound manager is released before the game's own disposal.
             Libraries.SoundManager.Dispose();
+            // A disposed component leaves Components (stubs/XnaComponents.cs), so a copy is disposed.
+            if (disposing)
+                foreach (IGameComponent component in new System.Collections.Generic.List<IGameComponent>(Components))
+                    (component as System.IDisposable)?.Dispose();
             base.Dispose(disposing);
         }
 
