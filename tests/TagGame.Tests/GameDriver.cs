@@ -8,8 +8,9 @@ namespace TagGame.Tests
 {
     /// <summary>
     /// Starts the real game (Startup) and steps it frame by frame, feeding key presses as SDL key
-    /// events, the way the window would hand them in. Each frame runs one update with a full
-    /// frame's time and no sleep, then the work that loader threads queued for the UI thread.
+    /// events, the way the window would hand them in. A frame waits for nothing: it runs at least
+    /// one 1/60 s update (more when drawing took longer, as the game's fixed time step does), then
+    /// the work that loader threads queued for the UI thread.
     /// </summary>
     sealed class GameDriver : IDisposable
     {
@@ -43,7 +44,7 @@ namespace TagGame.Tests
             Step();
         }
 
-        /// <summary>Runs <paramref name="frames"/> frames of 1/60 s each.</summary>
+        /// <summary>Runs <paramref name="frames"/> frames.</summary>
         public void Step(int frames = 1)
         {
             for (int i = 0; i < frames; i++)
@@ -126,6 +127,9 @@ namespace TagGame.Tests
         public void Dispose()
         {
             Game.Dispose();
+            // Disposing a Game shuts OpenAL down for good (SoundEffect.Initialize does not start it
+            // again); the next test's Game needs it.
+            MonoGame.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController").GetMethod("EnsureInitialized", Any).Invoke(null, null);
         }
     }
 }

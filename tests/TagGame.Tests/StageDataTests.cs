@@ -16,7 +16,7 @@ namespace TagGame.Tests
 
             Assert.False(GameRule.Error);
             Assert.Equal(new Vector3(2 * GameRule.ChipSize, 0, 2 * GameRule.ChipSize), StageData.PlayerFirstPos);
-            Assert.Equal(2, StageData.ClearDay);
+            Assert.Equal(1, StageData.ClearDay);
             Assert.Single(StageData.EnemyFirstPos[(int)StageData.EnemyKind.Green]);
             Assert.Single(StageData.EnemyFirstPos[(int)StageData.EnemyKind.Red]);
             Assert.Equal(2, StageData.EnemyFirstPos[(int)StageData.EnemyKind.Blue].Count);

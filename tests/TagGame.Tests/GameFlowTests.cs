@@ -1,0 +1,218 @@
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace TagGame.Tests
+{
+    /// <summary>
+    /// The real game from Startup, driven by key presses through its screens.
+    /// </summary>
+    public class GameFlowTests
+    {
+        static string SceneOf(object screen)
+        {
+            return GameDriver.Field(screen, "scene").ToString();
+        }
+
+        /// <summary>Presses Z (skip, decide) until the title waits for Start.</summary>
+        static TitleScreen ToTitle(GameDriver game)
+        {
+            game.StepUntil(() => game.Find<TitleScreen>() != null);
+            TitleScreen title = game.Find<TitleScreen>();
+            game.StepUntil(() =>
+            {
+                if (SceneOf(title) == "MainTitle") return true;
+                game.Press(Keys.Z);
+                return false;
+            });
+            return title;
+        }
+
+        /// <summary>Title menu Start, then the select tile <paramref name="stage"/> (0 is the tutorial).</summary>
+        static SelectScreen ToSelect(GameDriver game, int stage)
+        {
+            ToTitle(game);
+            game.Press(Keys.Z);
+            game.Press(Keys.Z);
+            game.StepUntil(() => game.Find<SelectScreen>() != null);
+            game.Step(30);
+            for (int i = 0; i < stage; i++) game.Press(Keys.Right);
+            return game.Find<SelectScreen>();
+        }
+
+        /// <summary>Plays the stage intro (Z cuts the banner short) until the clock runs.</summary>
+        static void PlayIntro(GameDriver game, MainGameScreen screen)
+        {
+            game.StepUntil(() =>
+            {
+                if (SceneOf(screen) == "Main") return true;
+                game.Press(Keys.Z);
+                return false;
+            });
+        }
+
+        static MainGameScreen ToStage(GameDriver game, int stage)
+        {
+            ToSelect(game, stage);
+            game.Press(Keys.Z);
+            game.StepUntil(() => game.Find<MainGameScreen>() != null);
+            MainGameScreen screen = game.Find<MainGameScreen>();
+            PlayIntro(game, screen);
+            return screen;
+        }
+
+        [Fact]
+        public void TitleStartLeadsToSelectTutorialVideoAndBack()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                ToSelect(game, 0);
+                game.Press(Keys.Z);
+                game.StepUntil(() => game.Find<VideoComponent>() != null);
+                game.Press(Keys.Escape);
+                game.StepUntil(() => game.Find<SelectScreen>() != null);
+                Assert.Null(game.Find<VideoComponent>());
+                Assert.Equal(0, GameRule.StageNumber);
+
+                game.Step(30);
+                game.Press(Keys.X);
+                game.StepUntil(() => game.Find<TitleScreen>() != null);
+                Assert.Null(game.Find<SelectScreen>());
+            }
+        }
+
+        [Fact]
+        public void StaffPlaysTheEndingThenQuitEndsTheProgram()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                TitleScreen first = ToTitle(game);
+                game.Press(Keys.Z);
+                game.Press(Keys.Down);
+                game.Press(Keys.Z);
+                game.StepUntil(() => game.Find<VideoComponent>() != null);
+                Assert.Null(game.Find<TitleScreen>());
+
+                // The ending plays to its end by itself, then a title without the demo follows.
+                TitleScreen title = ToTitle(game);
+                Assert.NotSame(first, title);
+                Assert.False((bool)GameDriver.Field(title, "demo"));
+
+                game.Press(Keys.Z);
+                game.Press(Keys.Down);
+                game.Press(Keys.Down);
+                game.Press(Keys.Z);
+                game.Step(2);
+                Assert.True(GameRule.Exit);
+            }
+        }
+
+        [Fact]
+        public void StagePlaysDayIntoNightWithPauseHelpRetryAndBackToSelect()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                MainGameScreen screen = ToStage(game, 1);
+                Assert.True(TimeManager.IsStart);
+                Assert.Equal(4, ((EnemyManager)GameDriver.Field(screen, "enemy")).GetEnemyNum());
+
+                // Pause, open help, close it with X, resume with Esc: the clock stands meanwhile.
+                game.Press(Keys.Escape);
+                Assert.Equal("Pause", SceneOf(screen));
+                double left = TimeManager.GetTimeleft();
+                game.Press(Keys.Down);
+                game.Press(Keys.Z);
+                HelpImage help = (HelpImage)GameDriver.Field(screen, "help");
+                Assert.True(help.IsShow);
+                game.Press(Keys.X);
+                Assert.False(help.IsShow);
+                game.Step(10);
+                Assert.Equal(left, TimeManager.GetTimeleft());
+                game.Press(Keys.Escape);
+                Assert.Equal("Main", SceneOf(screen));
+
+                game.StepUntil(() => TimeManager.Day == TimeManager.DayState.Night);
+
+                // Retry reloads the stage in place and starts the clock again from the morning.
+                game.Press(Keys.Escape);
+                game.Press(Keys.Down);
+                game.Press(Keys.Down);
+                game.Press(Keys.Z);
+                game.StepUntil(() => SceneOf(screen) == "None");
+                PlayIntro(game, screen);
+                Assert.Same(screen, game.Find<MainGameScreen>());
+                Assert.Equal(TimeManager.DayState.Daytime, TimeManager.Day);
+
+                game.Press(Keys.Escape);
+                for (int i = 0; i < 3; i++) game.Press(Keys.Down);
+                game.Press(Keys.Z);
+                game.StepUntil(() => game.Find<SelectScreen>() != null);
+                Assert.Null(game.Find<MainGameScreen>());
+            }
+        }
+
+        [Fact]
+        public void CaughtAtNightIsGameOverAndItsMenuLeadsToTheTitle()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                MainGameScreen screen = ToStage(game, 1);
+                // The player stands at the start; the enemies find and reach it in the night.
+                game.StepUntil(() => SceneOf(screen) == "Gameover");
+                Assert.Equal(TimeManager.DayState.Night, TimeManager.Day);
+                Assert.False(((Player)GameDriver.Field(screen, "player")).PState.live);
+
+                PauseSelectImage menu = (PauseSelectImage)GameDriver.Field(screen, "gameover");
+                game.StepUntil(() => menu.Enable);
+                game.Press(Keys.Down);
+                game.Press(Keys.Down);
+                game.Press(Keys.Z);
+                game.StepUntil(() => game.Find<TitleScreen>() != null);
+                Assert.Null(game.Find<MainGameScreen>());
+            }
+        }
+
+        [Fact]
+        public void SurvivingTheClearDaysClearsTheStageAndNextStageLoads()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                MainGameScreen screen = ToStage(game, 1);
+                // No enemy is left to catch the player (the clear's own removal of them).
+                ((EnemyManager)GameDriver.Field(screen, "enemy")).BomberAllEnemy();
+                game.StepUntil(() => SceneOf(screen) == "Clear");
+                Assert.Equal(StageData.ClearDay, TimeManager.DayCount);
+
+                PauseSelectImage menu = (PauseSelectImage)GameDriver.Field(screen, "clear");
+                game.StepUntil(() => menu.Enable);
+                game.Press(Keys.Z);
+                game.StepUntil(() => SceneOf(screen) == "None");
+                PlayIntro(game, screen);
+                Assert.Equal(2, GameRule.StageNumber);
+                Assert.Equal(2, StageData.StageNumber);
+                Assert.Equal(4, ((EnemyManager)GameDriver.Field(screen, "enemy")).GetEnemyNum());
+            }
+        }
+
+        [Fact]
+        public void ClearingTheLastStagePlaysTheEndingThenTheTitle()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                // The tiles wrap: one step left of the tutorial is stage 10.
+                ToSelect(game, 0);
+                game.Press(Keys.Left);
+                game.Press(Keys.Z);
+                game.StepUntil(() => game.Find<MainGameScreen>() != null);
+                MainGameScreen screen = game.Find<MainGameScreen>();
+                PlayIntro(game, screen);
+                Assert.Equal(10, GameRule.StageNumber);
+
+                ((EnemyManager)GameDriver.Field(screen, "enemy")).BomberAllEnemy();
+                game.StepUntil(() => SceneOf(screen) == "Clear2", 20000);
+                game.StepUntil(() => game.Find<VideoComponent>() != null);
+                Assert.Null(game.Find<MainGameScreen>());
+                game.StepUntil(() => game.Find<TitleScreen>() != null);
+            }
+        }
+    }
+}
