@@ -26,6 +26,7 @@ namespace TagGame.Tests
 
             protected override void Initialize()
             {
+                GameDriver.EnsureAudio();
                 Libraries.SoundManager.Initialize(@"Content\Sound", "TagGame");
                 Startup.bManager = new Fenvarex.BMManager(GraphicsDevice, Content, "BM/data", 2 * 1024 * 1024, false);
                 base.Initialize();
@@ -35,8 +36,6 @@ namespace TagGame.Tests
             {
                 Libraries.SoundManager.Dispose();
                 base.Dispose(disposing);
-                // Disposing a Game shuts OpenAL down; later tests use sound without a Game.
-                Microsoft.Xna.Framework.Audio.SoundEffect.Initialize();
             }
 
             /// <summary>One full 1/60 s frame without waiting for it.</summary>

@@ -34,6 +34,7 @@ namespace TagGame.Tests
             GameRule.Error = false;
             GameRule.StageNumber = stageNumber;
             ThreadingType.GetField("_mainThreadId", Any).SetValue(null, Environment.CurrentManagedThreadId);
+            EnsureAudio();
 
             Game = new Startup();
             platform = typeof(Game).GetField("Platform", Any).GetValue(Game);
@@ -42,6 +43,15 @@ namespace TagGame.Tests
             IntPtr sdl = (IntPtr)MonoGame.GetType("Sdl").GetField("NativeLibrary", Any).GetValue(null);
             push = Marshal.GetDelegateForFunctionPointer<PushEvent>(NativeLibrary.GetExport(sdl, "SDL_PushEvent"));
             Step();
+        }
+
+        /// <summary>
+        /// Disposing any Game shuts OpenAL down for good in this process (SoundEffect.Initialize
+        /// does not start it again), so a test that plays sound starts it here.
+        /// </summary>
+        public static void EnsureAudio()
+        {
+            MonoGame.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController").GetMethod("EnsureInitialized", Any).Invoke(null, null);
         }
 
         /// <summary>Runs <paramref name="frames"/> frames.</summary>
@@ -108,12 +118,21 @@ namespace TagGame.Tests
             }
         }
 
-        /// <summary>The first component of type T in the game, or null.</summary>
+        /// <summary>
+        /// The first component of type T in the game, or null. The screens' loader threads add
+        /// components while this looks; then it answers null and the caller looks again.
+        /// </summary>
         public T Find<T>() where T : class
         {
-            foreach (IGameComponent c in Game.Components)
+            try
             {
-                if (c is T t) return t;
+                foreach (IGameComponent c in Game.Components)
+                {
+                    if (c is T t) return t;
+                }
+            }
+            catch (InvalidOperationException)
+            {
             }
             return null;
         }
@@ -127,9 +146,6 @@ namespace TagGame.Tests
         public void Dispose()
         {
             Game.Dispose();
-            // Disposing a Game shuts OpenAL down for good (SoundEffect.Initialize does not start it
-            // again); the next test's Game needs it.
-            MonoGame.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController").GetMethod("EnsureInitialized", Any).Invoke(null, null);
         }
     }
 }

@@ -75,7 +75,7 @@ namespace TagGame.Tests
 
                 game.Step(30);
                 game.Press(Keys.X);
-                game.StepUntil(() => game.Find<TitleScreen>() != null);
+                ToTitle(game);
                 Assert.Null(game.Find<SelectScreen>());
             }
         }
@@ -166,7 +166,7 @@ namespace TagGame.Tests
                 game.Press(Keys.Down);
                 game.Press(Keys.Down);
                 game.Press(Keys.Z);
-                game.StepUntil(() => game.Find<TitleScreen>() != null);
+                ToTitle(game);
                 Assert.Null(game.Find<MainGameScreen>());
             }
         }
@@ -211,7 +211,7 @@ namespace TagGame.Tests
                 game.StepUntil(() => SceneOf(screen) == "Clear2", 20000);
                 game.StepUntil(() => game.Find<VideoComponent>() != null);
                 Assert.Null(game.Find<MainGameScreen>());
-                game.StepUntil(() => game.Find<TitleScreen>() != null);
+                ToTitle(game);
             }
         }
     }

@@ -12,6 +12,7 @@ namespace TagGame.Tests
         [Fact]
         public void EveryGameSoundHasACueAndStageMusicLoopsUnderBothCategories()
         {
+            GameDriver.EnsureAudio();
             SoundManager.Initialize(@"Content\Sound", "TagGame");
             try
             {
