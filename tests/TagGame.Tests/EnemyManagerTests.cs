@@ -52,8 +52,7 @@ namespace TagGame.Tests
 
         void Start()
         {
-            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
-                .GetField("_mainThreadId", Any).SetValue(null, Environment.CurrentManagedThreadId);
+            GameDriver.TakeUiThread();
             GameRule.Error = false;
             TimeManager.Initialize();
             TimeManager.Start();

@@ -19,13 +19,12 @@ namespace TagGame.Tests
         static readonly Type ThreadingType = MonoGame.GetType("Microsoft.Xna.Framework.Threading");
 
         [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-        delegate int PushEvent(IntPtr sdlEvent);
+        delegate int PushEvent(byte[] sdlEvent);
 
         public readonly Startup Game;
         readonly object platform;
         readonly MethodInfo sdlRunLoop;
         readonly FieldInfo accumulated;
-        readonly PushEvent push;
 
         public GameDriver(int stageNumber = 0)
         {
@@ -33,16 +32,37 @@ namespace TagGame.Tests
             GameRule.Exit = false;
             GameRule.Error = false;
             GameRule.StageNumber = stageNumber;
-            ThreadingType.GetField("_mainThreadId", Any).SetValue(null, Environment.CurrentManagedThreadId);
+            TakeUiThread();
             EnsureAudio();
 
             Game = new Startup();
             platform = typeof(Game).GetField("Platform", Any).GetValue(Game);
             sdlRunLoop = platform.GetType().GetMethod("SdlRunLoop", Any);
             accumulated = typeof(Game).GetField("_accumulatedElapsedTime", Any);
-            IntPtr sdl = (IntPtr)MonoGame.GetType("Sdl").GetField("NativeLibrary", Any).GetValue(null);
-            push = Marshal.GetDelegateForFunctionPointer<PushEvent>(NativeLibrary.GetExport(sdl, "SDL_PushEvent"));
             Step();
+        }
+
+        /// <summary>
+        /// MonoGame takes the first thread that touched it for its UI thread; xunit may run a test
+        /// on another, so the test's thread takes that place before it makes a Game.
+        /// </summary>
+        public static void TakeUiThread()
+        {
+            ThreadingType.GetField("_mainThreadId", Any).SetValue(null, Environment.CurrentManagedThreadId);
+        }
+
+        /// <summary>
+        /// Puts a key event into SDL's queue, as the window would (sym: 'z', 13 Enter,
+        /// 0x40000000 | 82 Up ...); MonoGame reads it in its next SDL event loop.
+        /// </summary>
+        public static void PushKey(int sym, bool down)
+        {
+            byte[] e = new byte[56];
+            BitConverter.GetBytes(down ? 0x300 : 0x301).CopyTo(e, 0);
+            e[12] = (byte)(down ? 1 : 0);
+            BitConverter.GetBytes(sym).CopyTo(e, 20);
+            IntPtr sdl = (IntPtr)MonoGame.GetType("Sdl").GetField("NativeLibrary", Any).GetValue(null);
+            Marshal.GetDelegateForFunctionPointer<PushEvent>(NativeLibrary.GetExport(sdl, "SDL_PushEvent"))(e);
         }
 
         /// <summary>
@@ -80,41 +100,23 @@ namespace TagGame.Tests
         /// <summary>Holds a key down for two frames, then lets it go for two.</summary>
         public void Press(Keys key)
         {
-            Send(0x300, key);
+            PushKey(Sym(key), true);
             Step(2);
-            Send(0x301, key);
+            PushKey(Sym(key), false);
             Step(2);
         }
 
-        public void KeyDown(Keys key) { Send(0x300, key); }
-
-        public void KeyUp(Keys key) { Send(0x301, key); }
-
-        void Send(int type, Keys key)
+        static int Sym(Keys key)
         {
-            int sym;
             switch (key)
             {
-                case Keys.Escape: sym = 27; break;
-                case Keys.Enter: sym = 13; break;
-                case Keys.Up: sym = 0x40000000 | 82; break;
-                case Keys.Down: sym = 0x40000000 | 81; break;
-                case Keys.Left: sym = 0x40000000 | 80; break;
-                case Keys.Right: sym = 0x40000000 | 79; break;
-                default: sym = char.ToLowerInvariant((char)key); break;
-            }
-            IntPtr e = Marshal.AllocHGlobal(56);
-            try
-            {
-                for (int i = 0; i < 56; i++) Marshal.WriteByte(e, i, 0);
-                Marshal.WriteInt32(e, 0, type);
-                Marshal.WriteByte(e, 12, (byte)(type == 0x300 ? 1 : 0));
-                Marshal.WriteInt32(e, 20, sym);
-                push(e);
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(e);
+                case Keys.Escape: return 27;
+                case Keys.Enter: return 13;
+                case Keys.Up: return 0x40000000 | 82;
+                case Keys.Down: return 0x40000000 | 81;
+                case Keys.Left: return 0x40000000 | 80;
+                case Keys.Right: return 0x40000000 | 79;
+                default: return char.ToLowerInvariant((char)key);
             }
         }
 

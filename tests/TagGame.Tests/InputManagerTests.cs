@@ -17,7 +17,6 @@ namespace TagGame.Tests
     /// </summary>
     sealed class SdlInput : IDisposable
     {
-        delegate int PushEventFn(byte[] ev);
         delegate int AttachFn(int type, int axes, int buttons, int hats);
         delegate int DetachFn(int index);
         delegate IntPtr OpenFn(int index);
@@ -43,10 +42,7 @@ namespace TagGame.Tests
 
         public SdlInput()
         {
-            // MonoGame's UI thread is the first one that touched it; tests may run on others.
-            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
-                .GetField("_mainThreadId", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Environment.CurrentManagedThreadId);
+            GameDriver.TakeUiThread();
             game = new Game();
             platform = typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
             runLoop = platform.GetType().GetMethod("SdlRunLoop", BindingFlags.NonPublic | BindingFlags.Instance);
@@ -64,11 +60,7 @@ namespace TagGame.Tests
         /// <summary>sym: 'z', 'x', 13 Enter, 0x40000000 | 82 Up ...</summary>
         public void Key(int sym, bool down)
         {
-            var ev = new byte[56];
-            BitConverter.GetBytes(down ? 0x300u : 0x301u).CopyTo(ev, 0);
-            ev[12] = (byte)(down ? 1 : 0);
-            BitConverter.GetBytes(sym).CopyTo(ev, 20);
-            Fn<PushEventFn>("SDL_PushEvent")(ev);
+            GameDriver.PushKey(sym, down);
             if (down) held.Add(sym); else held.Remove(sym);
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Libraries;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
@@ -45,9 +44,7 @@ namespace TagGame.Tests
         [Fact]
         public void ShowsOverTheBlackFadeOnlyWhileRunIsOn()
         {
-            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
-                .GetField("_mainThreadId", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Environment.CurrentManagedThreadId);
+            GameDriver.TakeUiThread();
             using (Probe game = new Probe())
             {
                 // Added before the fade, so only the draw order can put it on top.

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using Microsoft.Xna.Framework;
 using Models;
 using Xunit;
@@ -16,9 +15,7 @@ namespace TagGame.Tests
 
         static Game NewGame()
         {
-            typeof(Game).Assembly.GetType("Microsoft.Xna.Framework.Threading")
-                .GetField("_mainThreadId", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, Environment.CurrentManagedThreadId);
+            GameDriver.TakeUiThread();
             Game game = new Game();
             new GraphicsDeviceManager(game);
             game.Content.RootDirectory = "Content";
