@@ -118,10 +118,10 @@ namespace TagGame
                 {
                     vPlayer.Stop();
 
-                    Game.Components.Add(goToScreen);
-                    // The next scene is added first, then this component disposes itself, which
-                    // also runs UnloadContent.
+                    // This component disposes itself (which also runs UnloadContent) before the
+                    // next scene is added, whose loading thread then adds components of its own.
                     this.Dispose();
+                    Game.Components.Add(goToScreen);
                 }
             }
             alphaSin += 0.02f;

@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -8,9 +9,10 @@ namespace TagGame.Tests
 {
     /// <summary>
     /// Starts the real game (Startup) and steps it frame by frame, feeding key presses as SDL key
-    /// events, the way the window would hand them in. A frame waits for nothing: it runs at least
-    /// one 1/60 s update (more when drawing took longer, as the game's fixed time step does), then
-    /// the work that loader threads queued for the UI thread.
+    /// events, the way the window would hand them in. A frame does not wait for its time: it runs
+    /// at least one 1/60 s update (more when drawing took longer, as the game's fixed time step
+    /// does), then the work that loader threads queued for the UI thread, and then waits for a
+    /// screen's loading thread to finish.
     /// </summary>
     sealed class GameDriver : IDisposable
     {
@@ -82,8 +84,25 @@ namespace TagGame.Tests
                 sdlRunLoop.Invoke(platform, null);
                 accumulated.SetValue(Game, Game.TargetElapsedTime);
                 Game.RunOneFrame();
-                ThreadingType.GetMethod("Run", Any).Invoke(null, null);
+                RunUiThreadWork();
+                // A screen's loading thread adds and removes components, and MonoGame's lists
+                // are not made for two threads at once, so no frame runs beside it.
+                foreach (object screen in new object[] { Find<TitleScreen>(), Find<MainGameScreen>() })
+                {
+                    Thread loading = screen == null ? null : (Thread)Field(screen, "loading");
+                    while (loading != null && loading.IsAlive)
+                    {
+                        RunUiThreadWork();
+                        Thread.Sleep(1);
+                    }
+                }
             }
+        }
+
+        /// <summary>What loader threads queued for the UI thread (texture creation and the like).</summary>
+        static void RunUiThreadWork()
+        {
+            ThreadingType.GetMethod("Run", Any).Invoke(null, null);
         }
 
         /// <summary>Steps until <paramref name="done"/> holds; fails after <paramref name="maxFrames"/>.</summary>
@@ -121,22 +140,25 @@ namespace TagGame.Tests
         }
 
         /// <summary>
-        /// The first component of type T in the game, or null. The screens' loader threads add
-        /// components while this looks; then it answers null and the caller looks again.
+        /// The first component of type T in the game, or null. A screen's loading thread may be
+        /// adding components while this looks; then it looks again.
         /// </summary>
         public T Find<T>() where T : class
         {
-            try
+            while (true)
             {
-                foreach (IGameComponent c in Game.Components)
+                try
                 {
-                    if (c is T t) return t;
+                    foreach (IGameComponent c in Game.Components)
+                    {
+                        if (c is T t) return t;
+                    }
+                    return null;
+                }
+                catch (InvalidOperationException)
+                {
                 }
             }
-            catch (InvalidOperationException)
-            {
-            }
-            return null;
         }
 
         /// <summary>A private field of a component, as the screen holds it.</summary>

@@ -122,9 +122,9 @@ namespace TagGame.Tests
                 game.Press(Keys.Down);
                 game.Press(Keys.Z);
                 HelpImage help = (HelpImage)GameDriver.Field(screen, "help");
-                Assert.True(help.IsShow);
+                Assert.True(help.IsRun);
                 game.Press(Keys.X);
-                Assert.False(help.IsShow);
+                Assert.False(help.IsRun);
                 game.Step(10);
                 Assert.Equal(left, TimeManager.GetTimeleft());
                 game.Press(Keys.Escape);
