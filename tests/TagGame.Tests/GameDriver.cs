@@ -11,8 +11,8 @@ namespace TagGame.Tests
     /// Starts the real game (Startup) and steps it frame by frame, feeding key presses as SDL key
     /// events, the way the window would hand them in. A frame does not wait for its time: it runs
     /// at least one 1/60 s update (more when drawing took longer, as the game's fixed time step
-    /// does), then the work that loader threads queued for the UI thread, and then waits for a
-    /// screen's loading thread to finish.
+    /// does), then the work that loader threads queued for the UI thread. No Draw runs beside a
+    /// screen's loading thread.
     /// </summary>
     sealed class GameDriver : IDisposable
     {
@@ -37,7 +37,7 @@ namespace TagGame.Tests
             TakeUiThread();
             EnsureAudio();
 
-            Game = new Startup();
+            Game = new DrivenStartup { Driver = this };
             platform = typeof(Game).GetField("Platform", Any).GetValue(Game);
             sdlRunLoop = platform.GetType().GetMethod("SdlRunLoop", Any);
             accumulated = typeof(Game).GetField("_accumulatedElapsedTime", Any);
@@ -85,17 +85,36 @@ namespace TagGame.Tests
                 accumulated.SetValue(Game, Game.TargetElapsedTime);
                 Game.RunOneFrame();
                 RunUiThreadWork();
-                // A screen's loading thread adds and removes components, and MonoGame's lists
-                // are not made for two threads at once, so no frame runs beside it.
-                foreach (object screen in new object[] { Find<TitleScreen>(), Find<MainGameScreen>() })
+            }
+        }
+
+        /// <summary>
+        /// A screen's loading thread adds and removes components, and MonoGame's lists are not
+        /// made for two threads at once. A screen starts that thread in its Update, so the game's
+        /// Update waits for it here, before the frame's Draw sorts the lists it added to.
+        /// </summary>
+        void WaitForLoading()
+        {
+            foreach (object screen in new object[] { Find<TitleScreen>(), Find<MainGameScreen>() })
+            {
+                Thread loading = screen == null ? null : (Thread)Field(screen, "loading");
+                while (loading != null && loading.IsAlive)
                 {
-                    Thread loading = screen == null ? null : (Thread)Field(screen, "loading");
-                    while (loading != null && loading.IsAlive)
-                    {
-                        RunUiThreadWork();
-                        Thread.Sleep(1);
-                    }
+                    RunUiThreadWork();
+                    Thread.Sleep(1);
                 }
+            }
+        }
+
+        /// <summary>The game, with its Update followed by <see cref="WaitForLoading"/>.</summary>
+        sealed class DrivenStartup : Startup
+        {
+            public GameDriver Driver;
+
+            protected override void Update(GameTime gameTime)
+            {
+                base.Update(gameTime);
+                Driver?.WaitForLoading();
             }
         }
 
