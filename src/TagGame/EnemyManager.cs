@@ -128,10 +128,9 @@ namespace TagGame
             }
             members.Clear();
             states.Clear();
-            for (int i = 0; i < effects.Count; i++)
+            foreach (BishamonComponent c in effects)
             {
-                effects[i].Dispose();
-                effects[i] = null;
+                c.Dispose();
             }
             effects.Clear();
         }
@@ -271,7 +270,6 @@ namespace TagGame
                 if (effects[i].Finished)
                 {
                     effects[i].Dispose();
-                    effects[i] = null;
                     effects.RemoveAt(i);
                 }
             }

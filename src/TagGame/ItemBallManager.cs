@@ -329,7 +329,7 @@ namespace TagGame
                     {
                         continue;
                     }
-                    // Inside a field's radius, only an enemy whose buff is not Null is switched to
+                    // Inside a field's radius, only an enemy whose buff is not None is switched to
                     // Sonar.
                     if (enemyState[i].Buff != State.BuffEffect.None)
                     {

@@ -84,7 +84,7 @@ namespace TagGame
 
         public override void Draw(GameTime gameTime)
         {
-            if (!run || spriteBatch == null || circleTexture == null || stringTexture == null)
+            if (!run)
             {
                 return;
             }

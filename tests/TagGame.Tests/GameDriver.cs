@@ -11,8 +11,7 @@ namespace TagGame.Tests
     /// Starts the real game (Startup) and steps it frame by frame, feeding key presses as SDL key
     /// events, the way the window would hand them in. A frame does not wait for its time: it runs
     /// at least one 1/60 s update (more when drawing took longer, as the game's fixed time step
-    /// does), then the work that loader threads queued for the UI thread. No Draw runs beside a
-    /// screen's loading thread.
+    /// does). No Draw runs beside a screen's loading thread: the game's Update waits for it.
     /// </summary>
     sealed class GameDriver : IDisposable
     {
@@ -84,7 +83,6 @@ namespace TagGame.Tests
                 sdlRunLoop.Invoke(platform, null);
                 accumulated.SetValue(Game, Game.TargetElapsedTime);
                 Game.RunOneFrame();
-                RunUiThreadWork();
             }
         }
 
@@ -114,7 +112,7 @@ namespace TagGame.Tests
             protected override void Update(GameTime gameTime)
             {
                 base.Update(gameTime);
-                Driver?.WaitForLoading();
+                Driver.WaitForLoading();
             }
         }
 
