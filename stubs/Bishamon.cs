@@ -1,11 +1,13 @@
 // STAND-IN for the BISHAMON particle-effect runtime (Matchlock; namespaces bm3, ml,
 // Fenvarex.Xna.Importer), which is not available. It holds only the members that src/Fenvarex
-// calls, so that the project builds and runs. It draws nothing and reads no effect data. No
-// ContentTypeReader exists for RefBmsln/BmModel, so content.Load of them always throws (and
-// BMManager catches that). A RefBmsln read from a file stream has no textures, models or nested
-// bmsln. Its effect does nothing and is expired at once.
+// calls, so that the project builds and runs. It draws nothing. A RefBmsln holds its .bmb image as
+// bytes, read from a file stream or from an .xnb naming RefBmslnReader below (body: Int32 length,
+// then the image); the placeholder images under Content/BM/data/bmsln are empty. An image lists no
+// textures, models or nested bmsln, and its effect has no length: it does nothing and is expired at
+// once. No ContentTypeReader exists for BmModel, so content.Load of one throws (BMManager catches it).
 using System.IO;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Fenvarex.Xna.Importer;
 using ml;
@@ -129,10 +131,20 @@ namespace Fenvarex.Xna.Importer
 {
     public class RefBmsln
     {
+        private byte[] image;
         public RefBmsln(string path) { }
-        public void Load(Stream stream) { }
+        public void Load(Stream stream) { MemoryStream copy = new MemoryStream(); stream.CopyTo(copy); image = copy.ToArray(); }
         public void Initialize(GraphicsDevice device) { }
-        public byte[] Image() { return null; }
+        public byte[] Image() { return image; }
+    }
+    public class RefBmslnReader : ContentTypeReader<RefBmsln>
+    {
+        protected override RefBmsln Read(ContentReader input, RefBmsln existingInstance)
+        {
+            RefBmsln bmsln = new RefBmsln(input.AssetName);
+            bmsln.Load(new MemoryStream(input.ReadBytes(input.ReadInt32())));
+            return bmsln;
+        }
     }
     public class BmModel : bm3.model.M3dgModelHandle
     {

@@ -48,6 +48,7 @@ namespace TagGame
             uint memSize = 2 * 1024 * 1024; // ビットマップキャラクターのDrawを合成する割り当てメモリ量(デフォルトは128K)
             // Created before base.Initialize, which initializes the components added below.
             bManager = new Fenvarex.BMManager(GraphicsDevice, Content, "BM/data", memSize, false);
+            BishamonLoader.Restore(bManager);
 
             Components.Add(new TitleScreen(this,true));
 

@@ -151,6 +151,20 @@ namespace TagGame.Tests
         }
 
         [Fact]
+        public void AShotBallsEffectsLeaveTheGameOnceFinished()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                ToStage(game, 1);
+                // The flying ball leaves an effect every frame; each ends at its first update.
+                game.Press(Keys.Z);
+                game.StepUntil(() => game.Find<BishamonComponent>() != null);
+                game.Step(60);
+                Assert.Null(game.Find<BishamonComponent>());
+            }
+        }
+
+        [Fact]
         public void CaughtAtNightIsGameOverAndItsMenuLeadsToTheTitle()
         {
             using (GameDriver game = new GameDriver())
