@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
@@ -18,8 +21,19 @@ namespace TagGame
         //搭載モデルの本体、すべてのオブジェクトオリジナルがここに集まっている
         public static Fenvarex.BMManager  bManager;
 
+        // The screens' loading threads add and remove components. Each such change, the Game's own
+        // handling included (the component's Initialize and its place in the update and draw lists),
+        // runs under the Components lock, which Update and Draw hold while they work through the lists.
+        readonly Thread mainThread = Thread.CurrentThread;
+        bool lockingLoaders;
+
         public Startup()
         {
+            // The Game subscribes its own handlers after Initialize: LockForLoader, subscribed here,
+            // runs before them, and UnlockForLoader, subscribed in BeginRun, after them.
+            Components.ComponentAdded += LockForLoader;
+            Components.ComponentRemoved += LockForLoader;
+
             //グラフィックデバイスの管理
             graphics = new GraphicsDeviceManager(this);
             
@@ -62,9 +76,37 @@ namespace TagGame
             Libraries.SoundManager.Dispose();
             // A disposed component leaves Components (stubs/XnaComponents.cs), so a copy is disposed.
             if (disposing)
-                foreach (IGameComponent component in new System.Collections.Generic.List<IGameComponent>(Components))
-                    (component as System.IDisposable)?.Dispose();
+            {
+                foreach (IGameComponent component in new List<IGameComponent>(Components))
+                {
+                    ((IDisposable)component).Dispose();
+                }
+            }
             base.Dispose(disposing);
+        }
+
+        protected override void BeginRun()
+        {
+            // Until then a change has no unlock after it, so it is not locked.
+            if (!lockingLoaders)
+            {
+                Components.ComponentAdded += UnlockForLoader;
+                Components.ComponentRemoved += UnlockForLoader;
+                lockingLoaders = true;
+            }
+            base.BeginRun();
+        }
+
+        void LockForLoader(object sender, GameComponentCollectionEventArgs e)
+        {
+            if (lockingLoaders && Thread.CurrentThread != mainThread)
+                Monitor.Enter(Components);
+        }
+
+        void UnlockForLoader(object sender, GameComponentCollectionEventArgs e)
+        {
+            if (Thread.CurrentThread != mainThread && Monitor.IsEntered(Components))
+                Monitor.Exit(Components);
         }
 
         /// <summary>
@@ -73,6 +115,12 @@ namespace TagGame
         /// <param name="gameTime">実行時刻を格納</param>
         protected override void Update(GameTime gameTime)
         {
+            // A loading thread may hold the lock while it waits for the main thread to make its
+            // textures, so the main thread never waits for the lock: it leaves the frame's update
+            // to the next frame (BeginDraw does the same for its drawing).
+            if (!Monitor.TryEnter(Components))
+                return;
+
             // Input and sound update before base.Update, so components see this frame's input.
             Libraries.InputManager.Update();
             
@@ -85,6 +133,7 @@ namespace TagGame
             }
 
             base.Update(gameTime);
+            Monitor.Exit(Components);
         }
 
         /// <summary>
@@ -95,6 +144,17 @@ namespace TagGame
         {
             GraphicsDevice.Clear(Color.Black);
             base.Draw(gameTime);
+        }
+
+        protected override bool BeginDraw()
+        {
+            return Monitor.TryEnter(Components);
+        }
+
+        protected override void EndDraw()
+        {
+            Monitor.Exit(Components);
+            base.EndDraw();
         }
 
     }

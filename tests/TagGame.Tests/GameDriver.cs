@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using System.Runtime.InteropServices;
-using System.Threading;
+using System.Diagnostics;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 
@@ -11,7 +11,8 @@ namespace TagGame.Tests
     /// Starts the real game (Startup) and steps it frame by frame, feeding key presses as SDL key
     /// events, the way the window would hand them in. A frame does not wait for its time: it runs
     /// at least one 1/60 s update (more when drawing took longer, as the game's fixed time step
-    /// does). No Draw runs beside a screen's loading thread: the game's Update waits for it.
+    /// does), then runs the work that loading threads queued for the UI thread, as the game's run
+    /// loop does.
     /// </summary>
     sealed class GameDriver : IDisposable
     {
@@ -36,7 +37,7 @@ namespace TagGame.Tests
             TakeUiThread();
             EnsureAudio();
 
-            Game = new DrivenStartup { Driver = this };
+            Game = new Startup();
             platform = typeof(Game).GetField("Platform", Any).GetValue(Game);
             sdlRunLoop = platform.GetType().GetMethod("SdlRunLoop", Any);
             accumulated = typeof(Game).GetField("_accumulatedElapsedTime", Any);
@@ -83,36 +84,7 @@ namespace TagGame.Tests
                 sdlRunLoop.Invoke(platform, null);
                 accumulated.SetValue(Game, Game.TargetElapsedTime);
                 Game.RunOneFrame();
-            }
-        }
-
-        /// <summary>
-        /// A screen's loading thread adds and removes components, and MonoGame's lists are not
-        /// made for two threads at once. A screen starts that thread in its Update, so the game's
-        /// Update waits for it here, before the frame's Draw sorts the lists it added to.
-        /// </summary>
-        void WaitForLoading()
-        {
-            foreach (object screen in new object[] { Find<TitleScreen>(), Find<MainGameScreen>() })
-            {
-                Thread loading = screen == null ? null : (Thread)Field(screen, "loading");
-                while (loading != null && loading.IsAlive)
-                {
-                    RunUiThreadWork();
-                    Thread.Sleep(1);
-                }
-            }
-        }
-
-        /// <summary>The game, with its Update followed by <see cref="WaitForLoading"/>.</summary>
-        sealed class DrivenStartup : Startup
-        {
-            public GameDriver Driver;
-
-            protected override void Update(GameTime gameTime)
-            {
-                base.Update(gameTime);
-                Driver.WaitForLoading();
+                RunUiThreadWork();
             }
         }
 
@@ -122,10 +94,15 @@ namespace TagGame.Tests
             ThreadingType.GetMethod("Run", Any).Invoke(null, null);
         }
 
-        /// <summary>Steps until <paramref name="done"/> holds; fails after <paramref name="maxFrames"/>.</summary>
+        /// <summary>
+        /// Steps until <paramref name="done"/> holds; fails after <paramref name="maxFrames"/>, and
+        /// not before the time they take in the game (60 a second): a frame that the game leaves
+        /// while a loading thread holds the component lock passes here at once.
+        /// </summary>
         public void StepUntil(Func<bool> done, int maxFrames = 3000)
         {
-            for (int i = 0; i < maxFrames; i++)
+            Stopwatch clock = Stopwatch.StartNew();
+            for (int i = 0; i < maxFrames || clock.Elapsed.TotalSeconds < maxFrames / 60.0; i++)
             {
                 if (done()) return;
                 Step();

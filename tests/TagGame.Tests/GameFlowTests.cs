@@ -151,6 +151,26 @@ namespace TagGame.Tests
         }
 
         [Fact]
+        public void RetryingAgainAndAgainReloadsTheStageEveryTime()
+        {
+            using (GameDriver game = new GameDriver())
+            {
+                MainGameScreen screen = ToStage(game, 1);
+                // Each reload's thread adds and removes components while the game runs its frames.
+                for (int i = 0; i < 10; i++)
+                {
+                    game.Press(Keys.Escape);
+                    game.Press(Keys.Down);
+                    game.Press(Keys.Down);
+                    game.Press(Keys.Z);
+                    game.StepUntil(() => SceneOf(screen) == "None");
+                    PlayIntro(game, screen);
+                }
+                Assert.Equal(4, ((EnemyManager)GameDriver.Field(screen, "enemy")).GetEnemyNum());
+            }
+        }
+
+        [Fact]
         public void AShotBallsEffectsLeaveTheGameOnceFinished()
         {
             using (GameDriver game = new GameDriver())
