@@ -50,6 +50,17 @@ namespace TagGame.Tests
             });
         }
 
+        /// <summary>Pause menu Retry, then the reloaded stage's intro.</summary>
+        static void Retry(GameDriver game, MainGameScreen screen)
+        {
+            game.Press(Keys.Escape);
+            game.Press(Keys.Down);
+            game.Press(Keys.Down);
+            game.Press(Keys.Z);
+            game.StepUntil(() => SceneOf(screen) == "None");
+            PlayIntro(game, screen);
+        }
+
         static MainGameScreen ToStage(GameDriver game, int stage)
         {
             ToSelect(game, stage);
@@ -133,12 +144,7 @@ namespace TagGame.Tests
                 game.StepUntil(() => TimeManager.Day == TimeManager.DayState.Night);
 
                 // Retry reloads the stage in place and starts the clock again from the morning.
-                game.Press(Keys.Escape);
-                game.Press(Keys.Down);
-                game.Press(Keys.Down);
-                game.Press(Keys.Z);
-                game.StepUntil(() => SceneOf(screen) == "None");
-                PlayIntro(game, screen);
+                Retry(game, screen);
                 Assert.Same(screen, game.Find<MainGameScreen>());
                 Assert.Equal(TimeManager.DayState.Daytime, TimeManager.Day);
 
@@ -159,12 +165,7 @@ namespace TagGame.Tests
                 // Each reload's thread adds and removes components while the game runs its frames.
                 for (int i = 0; i < 10; i++)
                 {
-                    game.Press(Keys.Escape);
-                    game.Press(Keys.Down);
-                    game.Press(Keys.Down);
-                    game.Press(Keys.Z);
-                    game.StepUntil(() => SceneOf(screen) == "None");
-                    PlayIntro(game, screen);
+                    Retry(game, screen);
                 }
                 Assert.Equal(4, ((EnemyManager)GameDriver.Field(screen, "enemy")).GetEnemyNum());
             }
