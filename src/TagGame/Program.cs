@@ -87,7 +87,7 @@ namespace TagGame
 
         protected override void BeginRun()
         {
-            // Until then a change has no unlock after it, so it is not locked.
+            // A change made before this has no UnlockForLoader after it, so it is left unlocked.
             if (!lockingLoaders)
             {
                 Components.ComponentAdded += UnlockForLoader;
