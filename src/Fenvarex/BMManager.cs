@@ -287,20 +287,20 @@ namespace Fenvarex
         // Shutting down BM
         public virtual void Destroy()
         {
-            // After this the dictionaries are null, so any load or release before a new Create
-            // throws.
+            // The containers are emptied and the drawer and vertex manager replaced by new ones, so
+            // a later Create initializes this manager again.
             if(hasInitialized)
             {
                 // Release Resoures
-                binaries.Clear();  binaries = null;
-                textures.Clear();  textures = null;
-                models.Clear();    models   = null;
+                binaries.Clear();
+                textures.Clear();
+                models.Clear();
                 hashTable = null;
 
                 // Dispose SmartDrawer
-                drawInfo = null;
+                drawInfo = new bm3.DrawInfo();
                 vertexManager.Release();
-                vertexManager = null;
+                vertexManager = new bm3.SequentialVertex();
 
                 // Dispose SystemImpl
                 bm3.SystemImpl.instance().Dispose();
@@ -505,9 +505,9 @@ namespace Fenvarex
             BMEffect    ret = new BMEffect();
             if(!ret.Create(binary, name))
             {
-                // A failed Create still holds a retain on the binary, and this path does not give
-                // it back.
+                // A failed Create gives the binary's retain back, as ReleaseEffect does.
                 ret.Release();
+                ReleaseBinary(name);
                 return null;
             }
 

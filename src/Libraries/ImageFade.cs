@@ -126,6 +126,7 @@ namespace Libraries
             // Alpha change per millisecond; a zero TimeSpan makes this infinite, so the fade ends
             // on the next update.
             fadeSpacing = 1 / (float)second.TotalMilliseconds;
+            finishFadeOut = false;
         }
 
         /// <summary>

@@ -52,10 +52,10 @@ namespace Libraries
             bgmDelay = null;
             seCues = null;
             se3dCues = null;
-            // The engine is disposed before the banks that were created from it.
-            audioEngine.Dispose();
-            waveBank.Dispose();
+            // The banks are disposed before the engine they were created from.
             soundBank.Dispose();
+            waveBank.Dispose();
+            audioEngine.Dispose();
         }
 
         /// <summary>
@@ -196,11 +196,14 @@ namespace Libraries
         {
             for (int i = seCues.Count - 1; i >= 0; i--)
             {
-                seCues[i].Pause();
+                if (!seCues[i].IsStopped)
+                {
+                    seCues[i].Pause();
+                }
             }
             for (int i = se3dCues.Count - 1; i >= 0; i--)
             {
-                // Stopped cues stay in the list until Update removes them; they are skipped here
+                // Stopped cues stay in the lists until Update removes them; they are skipped here
                 // so they are not paused and kept.
                 if (!se3dCues[i].IsStopped)
                 {

@@ -47,8 +47,8 @@ namespace Libraries
 
         private static int GetMilliSeconds(TimeSpan timeSpan)
         {
-            // Whole seconds times 1000, so the value steps by 1000. For example, 2.7 s gives 2000.
-            return GetSeconds(timeSpan) * 1000;
+            // Whole seconds times 1000 plus the milliseconds. For example, 2.7 s gives 2700.
+            return GetSeconds(timeSpan) * 1000 + timeSpan.Milliseconds;
         }
 
         public static int GetElapsedGameMillisecond(GameTime gameTime)

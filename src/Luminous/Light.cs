@@ -55,10 +55,10 @@ namespace Luminous
 
         Vector3 direction;
         /// <summary>
-        /// Direction and Color do not raise isCalc; a new direction takes effect only when
-        /// something else marks the light dirty.
+        /// Direction raises isCalc like the other shadow-view setters; Color does not, since the
+        /// matrices do not depend on it.
         /// </summary>
-        public Vector3 Direction { get { return direction; } set { direction = value; } }
+        public Vector3 Direction { get { return direction; } set { direction = value; isCalc = true; } }
         Vector4 color;
         public Vector4 Color { get { return color; } set { color = value; } }
 

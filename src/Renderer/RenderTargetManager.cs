@@ -40,18 +40,18 @@ namespace Renderer
             // グラフィックデバイスの保存
             this.device = device;
 
-            // レンダーターゲットの作成
-            sonarFind       = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Dxt5 , DepthFormat.Depth24 );
-            paintFind       = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Dxt5 , DepthFormat.Depth24 );
-            shadowMap[ 0 ]  = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Dxt5 , DepthFormat.Depth24 );
-            shadowMap[ 1 ]  = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Dxt5 , DepthFormat.Depth24 );
-            skyBox          = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Dxt5 , DepthFormat.Depth24 );
+            // レンダーターゲットの作成 (Color: a block-compressed format cannot be rendered into)
+            sonarFind       = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Color , DepthFormat.Depth24 );
+            paintFind       = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Color , DepthFormat.Depth24 );
+            shadowMap[ 0 ]  = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Color , DepthFormat.Depth24 );
+            shadowMap[ 1 ]  = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Color , DepthFormat.Depth24 );
+            skyBox          = new RenderTarget2D( this.device , RenderTargetWidthHeight , RenderTargetWidthHeight , false , SurfaceFormat.Color , DepthFormat.Depth24 );
             // The scene target is 1024 by 1024, which is smaller than the 2048 used for the other
             // 2D targets.
-            currentScene    = new RenderTarget2D( this.device , 1024 , 1024 , false , SurfaceFormat.Dxt5 , DepthFormat.Depth24 );
+            currentScene    = new RenderTarget2D( this.device , 1024 , 1024 , false , SurfaceFormat.Color , DepthFormat.Depth24 );
             // The true argument gives the cube map a mip chain. Each face is 256 by 256, which is
             // smaller than the 2D targets.
-            reflectMapCube  = new RenderTargetCube( this.device , RenderTargetCubeSize , true, SurfaceFormat.Dxt5 , DepthFormat.Depth24 );
+            reflectMapCube  = new RenderTargetCube( this.device , RenderTargetCubeSize , true, SurfaceFormat.Color , DepthFormat.Depth24 );
         }
 
         // 破棄

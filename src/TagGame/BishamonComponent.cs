@@ -42,7 +42,7 @@ namespace TagGame
         public BishamonComponent(BMManager bManager, Game game)
             :base(game)
         {
-            this.bManager = Startup.bManager;
+            this.bManager = bManager;
         }
 
         /// <summary>

@@ -208,11 +208,11 @@ namespace TagGame
                 model.AnimationSpeed = glidSpeed;
 
                 // The glide rises in a straight line for 40/glidSpeed frames, reaching
-                // 0.8*glidHeight, then sinks to zero over 100/glidSpeed frames. At 1.4 the rise
+                // glidHeight, then sinks to zero over 100/glidSpeed frames. At 1.4 the rise
                 // lasts about 28.6 frames.
                 if (countFlame < 40 / glidSpeed)
                 {
-                    Ypos = glidHeight * countFlame * glidSpeed / 50;
+                    Ypos = glidHeight * countFlame * glidSpeed / 40;
                 }
                 else if (countFlame < 140 / glidSpeed)
                 {
@@ -303,7 +303,7 @@ namespace TagGame
                     Vector3 frontPos = this.state.Position
                         + new Vector3((float)Math.Sin(MathHelper.ToRadians(state.Rotate)), 0f, (float)Math.Cos(MathHelper.ToRadians(state.Rotate)))
                         * (moveSpeed + state.Radius) * 1.5f;
-                    if (Vector3.Distance(target, this.state.Position) < this.glidLimit
+                    if (Vector3.Distance(target, this.state.Position) < this.glidLimit + GameRule.ChipSize
                         && FieldCollision.CheckHitField(frontPos, BlockHitType.walker, state.Radius * 0.8f))
                     {
                         // Do not start a crossing in the last two seconds of the night, or it
@@ -709,7 +709,7 @@ namespace TagGame
             Rectangle rect2;
             foreach (SearchChip searchChip in searchedChips)
             {
-                rect2 = new Rectangle((int)state.Position.X, (int)state.Position.Z, (int)GameRule.ChipSize / 4, (int)GameRule.ChipSize / 4);
+                rect2 = new Rectangle((int)searchChip.Position.X, (int)searchChip.Position.Z, (int)GameRule.ChipSize / 4, (int)GameRule.ChipSize / 4);
 
 
                 if (rect1.Intersects(rect2))

@@ -382,9 +382,9 @@ namespace TagGame
         // Targets are re-evaluated only every third frame.
         if (this.syoriDivide % 3 == 0)
         {
-          if (this.moving != BaseAIEnemy.Moving.StraightRun && (double) this.state.Position.Y >= (double) this.flyHeight)
+          if (this.moving != BaseAIEnemy.Moving.StraightRun && (double) this.state.Position.Y >= (double) this.flyHeight && (double) Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < (double) GameRule.ChipSize * 4.5)
           {
-            if ((double) Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < (double) GameRule.ChipSize * 4.5 && !FieldCollision.LineAndField(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.Bird))
+            if (!FieldCollision.LineAndField(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.Bird))
             {
               this.target = playerPos;
               this.moving = BaseAIEnemy.Moving.RouteRun;
@@ -438,11 +438,12 @@ namespace TagGame
       else
       {
         // Each frame the remaining offset is divided by the remaining frames; fixTime of 0 would
-        // divide by zero, so that frame snaps to the target instead.
+        // divide by zero, so that frame snaps to the target instead and moves no further.
         this.state.Move = (this.fixedPos - this.state.Position) / (float) this.fixTime;
         if (this.fixTime == 0)
         {
           this.state.Position = this.fixedPos;
+          this.state.Move = Vector3.Zero;
           this.fixMoving = false;
         }
         if ((double) Vector3.Distance(this.fixedPos, this.state.Position) < (double) GameRule.ChipSize * 0.100000001490116)

@@ -157,28 +157,10 @@ namespace TagGame
                         }
                         // Integer division groups 420 to 429; these pieces cover two by two cells,
                         // so the marks below need a row z+1 and a column i+1, or they throw
-                        // IndexOutOfRange on the last row or column.
+                        // IndexOutOfRange on the last row or column. Their blocks are added by the
+                        // second pass below.
                         if (id/10 == 42)
                         {
-                            // These three blocks are added during the first pass, and the second
-                            // pass adds the same three again for the same tile.
-                            Block.Add(new FieldBlock(new Vector3(GameRule.ChipSize*i, -GameRule.ChipHeight,
-                                                                 GameRule.ChipSize*(chipZ + 1)), BlockType.Block,
-                                                     int.Parse(stArray[i])));
-                            Block.Add(new FieldBlock(new Vector3(GameRule.ChipSize*((i + 0.5f)),
-                                                                 GameRule.ChipHeight*1.5f,
-                                                                 GameRule.ChipSize*
-                                                                 ((chipZ - 0.5f) + 1)), BlockType.Block,
-                                                     new Vector3(GameRule.ChipSize + 1,
-                                                                 GameRule.ChipHeight*2,
-                                                                 GameRule.ChipSize + 1), -1));
-                            Block.Add(new FieldBlock(new Vector3(GameRule.ChipSize*((i + 0.5f)),
-                                                                 GameRule.ChipHeight*1.5f,
-                                                                 GameRule.ChipSize*
-                                                                 ((chipZ - 0.5f) + 1)), BlockType.AntiBird,
-                                                     new Vector3(GameRule.ChipSize + 1,
-                                                                 GameRule.ChipHeight*2,
-                                                                 GameRule.ChipSize + 1), -1));
                             chip[chipZ][i] = "1";
                             chip[chipZ][i + 1] = "1";
                             chip[chipZ + 1][i] = "1";
@@ -594,8 +576,8 @@ namespace TagGame
             }
             sr.Close();
             // If sChip<n>.txt is missing, or a line cannot be parsed or is out of range, the catch
-            // generates the search points. Points already read before the failure stay marked, and
-            // the reader is left unclosed.
+            // closes the reader and generates the search points. Points already read before the
+            // failure stay marked.
             try
             {
                 sr = new StreamReader("Data/sChip" + stageNumber + ".txt");
@@ -612,15 +594,15 @@ namespace TagGame
             }
             catch
             {
+                sr.Close();
                 SetSearchChip(chip);
             }
 
 
             int num = 1;
-            // The last row and last column are never read, so an "S" there gives no SearchChip.
-            for (int zChip = 0; zChip < chip.Count - 1; zChip++)
+            for (int zChip = 0; zChip < chip.Count; zChip++)
             {
-                for (int xChip = 0; xChip < chip[zChip].Length - 1; xChip++)
+                for (int xChip = 0; xChip < chip[zChip].Length; xChip++)
                 {
                     switch (chip[zChip][xChip])
                     {

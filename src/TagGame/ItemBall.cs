@@ -117,7 +117,6 @@ namespace TagGame
             {
                 //１フレ前の位置にもどす
                 state.Position = state.Position - state.Move;
-                state.Position = state.Position - state.Move;
                 // The seed comes from the time left, so hits at the same remaining time deflect
                 // the same way.
                 System.Random rand = new System.Random((int)(TimeManager.GetTimeleft() * 79));

@@ -315,6 +315,7 @@ namespace TagGame
                         // deflects the ball, and each ball deflects at most once.
                         edit.live = false;
                         ball.Die();
+                        ball.Dispose();
                     }
                     else
                     {

@@ -113,6 +113,7 @@ namespace TagGame
 
             loadWindow = new LoadingWindow(Game);
             Game.Components.Add(loadWindow);
+            loadWindow.Run = true;
 
             drawStart = false;
 
@@ -405,14 +406,16 @@ namespace TagGame
                     fade.Stop();
                     scene = Scene.None;
 
-                    loadWindow.Run = true;
+                    // Only a thread not yet started is started: the first load's thread, started in
+                    // LoadContent, may already have raised its flags and ended since the check above.
+                    if (loading.ThreadState == ThreadState.Unstarted)
+                    {
+                        loadWindow.Run = true;
 
-                    drawStart = false;
+                        drawStart = false;
 
-                    // This guard keeps the same thread from being started a second time while the
-                    // reload is still waiting on later frames.
-                    if(!loading.IsAlive)
-                    loading.Start();
+                        loading.Start();
+                    }
                 }
                 
             }

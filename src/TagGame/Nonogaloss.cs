@@ -105,7 +105,7 @@ namespace TagGame
             else if (motionName == "Tackle")
             {
                 //スピードを徐々に変更加速
-                if (countFlame == 27 / model.AnimationSpeed || countFlame == 65 / model.AnimationSpeed)
+                if (countFlame == (int)(27 / model.AnimationSpeed) || countFlame == (int)(65 / model.AnimationSpeed))
                 {
                     accel = 0.5f;
                 }

@@ -291,9 +291,11 @@ namespace TagGame
                     }
                 }
 
-                // Backtracks: moves up one depth and advances its branch. When a depth still has
-                // untried branches, the deeper bookkeeping is dropped and the search resumes.
-                // Going past depth 0 ends the whole search.
+                // Backtracks: advances the branch at the depth where the pass stopped if it placed
+                // a chip there, else one depth up. When a depth still has untried branches, the
+                // deeper bookkeeping is dropped and the search resumes. Going past depth 0 ends
+                // the whole search.
+                if (currentRoute.Count > crtIndex) crtIndex++;
                 for (int i = 0; !limitOver && i < 1000; i++)
                 {
                     crtIndex--;
@@ -428,6 +430,7 @@ namespace TagGame
                     }
                 }
 
+                if (currentRoute.Count > crtIndex) crtIndex++;
                 for (int i = 0; !limitOver && i < 1000; i++)
                 {
                     crtIndex--;

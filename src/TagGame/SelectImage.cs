@@ -226,10 +226,10 @@ namespace TagGame
                     if (indexScale[i] <= minScale)
                     {
                         indexScale[i] = minScale;
-                        if (!enable)
+                        if (!enable && indexScale.TrueForAll(n => n <= minScale))
                         {
-                            // Only when disabled, once an item's scale reaches minScale, does the
-                            // component stop updating.
+                            // Only when disabled, once every item's scale is back at minScale, does
+                            // the component stop updating.
                             this.Enabled = enable;
                         }
                     }

@@ -32,12 +32,11 @@ namespace TagGame
         {
 
             Random r = new Random();
-            // Random starting turn in whole numbers 0-359; it is passed to CreateRotationY as
-            // radians here, while Update treats rotateY as degrees.
+            // Random starting turn in whole degrees 0-359, as Update turns it.
             rotateY = r.Next(360);
 
             model = new ModelGameComponent(game);
-            model.Initialize("Model\\Sky\\Skydome02", cameraPos + heightVec, Matrix.CreateRotationY(rotateY), new Vector3(20), 1.0f);
+            model.Initialize("Model\\Sky\\Skydome02", cameraPos + heightVec, Matrix.CreateRotationY(MathHelper.ToRadians(rotateY)), new Vector3(20), 1.0f);
             game.Components.Add(model);
 
             alound = new ModelGameComponent(game);

@@ -24,10 +24,10 @@ namespace TagGame
 		private float lightScale;
 
 		public SlideImage(Game game)
-			: this(game, 0, 0, Control.UpDown, GameSound.SE.count1,
+			: this(game, 0, 4, Control.UpDown, GameSound.SE.count1,
 			GameSound.SE.count1, GameSound.SE.count1, 1.12f)
 		{
-
+			// Four items a page, as the stage select shows them.
 		}
 
 		public SlideImage(Game game, int currentIndex, int slideNum,

@@ -766,7 +766,9 @@ namespace TagGame
                 case Scene.ShowDemo:
                     //映像（加工）
 
-                    spriteBatch.Draw(vPlayer.GetTexture(), TexState.rect_op, Color.White);
+                    // A stopped player (before the demo starts, or after it ends) has no frame.
+                    if (vPlayer.State != MediaState.Stopped)
+                        spriteBatch.Draw(vPlayer.GetTexture(), TexState.rect_op, Color.White);
 
                     spriteBatch.Draw(skipTex, new Rectangle(GameRule.WindowWidth - 160, GameRule.WindowHeight - 70,140,50), Color.White * alpha);
 

@@ -227,9 +227,9 @@ namespace TagGame
                     {
                         indexScale[i] = minScale;
 
-                        if (!enable)
+                        if (!enable && indexScale.TrueForAll(n => n <= minScale))
                         {
-                            // Turns the component off only after a button has shrunk back to
+                            // Turns the component off only once every button has shrunk back to
                             // minScale; a menu that is already at rest when disabled keeps
                             // updating.
                             base.Enabled = enable;

@@ -140,7 +140,9 @@ namespace TagGame
         public override void Draw(GameTime gameTime)
         {
             spriteBatch.Begin();
-               spriteBatch.Draw(vPlayer.GetTexture(), TexState.rect_op, Color.White);
+               // A stopped player (the fade-in wait, or the video's end) has no frame to give.
+               if (vPlayer.State != MediaState.Stopped)
+                   spriteBatch.Draw(vPlayer.GetTexture(), TexState.rect_op, Color.White);
                spriteBatch.Draw(skipTex, new Rectangle(GameRule.WindowWidth - 160, GameRule.WindowHeight - 70, 140, 50), Color.White * alpha);
             spriteBatch.End();
 

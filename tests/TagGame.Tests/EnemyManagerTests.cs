@@ -166,6 +166,7 @@ namespace TagGame.Tests
                 ToNextDay();
                 State egg = enemy.GetEnemyState().Single(s => s.Egg);
                 ItemBallManager balls = new ItemBallManager(game, Startup.bManager, StageData.BallNum);
+                int models = game.Components.OfType<Models.ModelGameComponent>().Count();
                 balls.Fire(game, egg.Position, Vector3.Zero, 2, State.BuffEffect.Sonar);
                 enemy.Update(player, 0, 0);
                 balls.CheckHit(enemy.GetEnemyState());
@@ -173,6 +174,8 @@ namespace TagGame.Tests
                 Assert.Equal(0, enemy.GetEnemyEggNum());
                 Assert.Equal(4, enemy.GetEnemyNum());
                 Assert.Equal(4, EnemyModels());
+                // The egg and the ball are gone, and so are both their models.
+                Assert.Equal(models - 1, game.Components.OfType<Models.ModelGameComponent>().Count());
                 balls.Dispose();
                 enemy.Dispose();
             }
@@ -207,6 +210,67 @@ namespace TagGame.Tests
                 Assert.Equal(5, EnemyModels());
                 enemy.Dispose();
             }
+        }
+
+        static object Call(object enemy, string method, params object[] args)
+        {
+            return enemy.GetType().GetMethod(method, Any).Invoke(enemy, args);
+        }
+
+        [Fact]
+        public void NightMovesOfTheLaterFormsFollowTheirRules()
+        {
+            Start();
+            using (game)
+            {
+                // A red flyer standing on a search chip crosses off that chip alone.
+                SearchChip chip = FieldManager.SearchManager.Chips[0];
+                Cokanos flyer = new Cokanos(game, Startup.bManager, chip.Position, 0, State.BuffEffect.None, 0);
+                GameDriver.SetField(flyer, "syoriDivide", chip.ID % 3);
+                Call(flyer, "CheckStopCokanos");
+                Assert.Equal(new[] { chip }, (System.Collections.Generic.List<SearchChip>)GameDriver.Field(flyer, "oldTarget"));
+
+                // A fixed move whose countdown has run out lands on its target.
+                Cokanotos bird = new Cokanotos(game, Startup.bManager, Vector3.Zero, 0);
+                Vector3 landing = new Vector3(300, 0, 400);
+                GameDriver.SetField(bird, "fixMoving", true);
+                GameDriver.SetField(bird, "fixTime", 0);
+                GameDriver.SetField(bird, "fixedPos", landing);
+                Call(bird, "MoveNight", new Vector3(5000, 0, 5000));
+                Assert.Equal(landing, bird.State.Position);
+
+                // A tackle at animation speed 2 drops back to slow at frame 27 / 2.
+                Nonogaloss galoss = new Nonogaloss(game, Startup.bManager, Vector3.Zero, 0);
+                GameDriver.SetField(galoss, "motionName", "Tackle");
+                ((Models.SkinnedModelGameComponent)GameDriver.Field(galoss, "model")).AnimationSpeed = 2;
+                GameDriver.SetField(galoss, "countFlame", 12);
+                GameDriver.SetField(galoss, "accel", 1.5f);
+                Call(galoss, "SetNewStatus");
+                Assert.Equal(0.5f, (float)GameDriver.Field(galoss, "accel"));
+                enemy.Dispose();
+            }
+        }
+
+        [Fact]
+        public void RoutesToAGoalAreTheShortestThroughTheSearchChips()
+        {
+            // An open field (no stage file) with three chips: X and A near the start, goal G far
+            // beyond A. Going X -> A -> G first, the search must still find A -> G.
+            FieldManager.Reset();
+            FieldManager.Initialize(99);
+            GameRule.Error = false;
+            float c = GameRule.ChipSize;
+            SearchChip x = new SearchChip(new Vector3(c, 0, 0), 1);
+            SearchChip a = new SearchChip(new Vector3(0, 0, c), 2);
+            SearchChip g = new SearchChip(new Vector3(0, 0, 12 * c), 3);
+            x.RoutePairs.Add(2);
+            a.RoutePairs.AddRange(new[] { 1, 3 });
+            g.RoutePairs.Add(2);
+            FieldManager.SearchManager.Chips.AddRange(new[] { x, a, g });
+
+            Assert.Equal(new[] { a, g }, RouteMaker.MakeRouteToGoal(Vector3.Zero, g));
+            Assert.Equal(new[] { a, g }, RouteMaker.MakeRouteToGoal(Vector3.Zero, g.Position));
+            FieldManager.Reset();
         }
 
         [Fact]

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -88,6 +91,15 @@ namespace TagGame.Tests
                 game.Press(Keys.X);
                 ToTitle(game);
                 Assert.Null(game.Find<SelectScreen>());
+
+                // A slide control made with the game alone pages four items at a time.
+                SlideImage slide = new SlideImage(game.Game);
+                for (int i = 0; i < 5; i++) slide.Add(null, null, new Rectangle(100 * i, 0, 50, 50));
+                slide.CurrentIndex = 4;
+                slide.InitializePosition();
+                List<Rectangle> rects = (List<Rectangle>)GameDriver.Field(slide, "rects");
+                Assert.True(rects[3].X < 0);
+                Assert.Equal(400, rects[4].X);
             }
         }
 
@@ -97,6 +109,16 @@ namespace TagGame.Tests
             using (GameDriver game = new GameDriver())
             {
                 TitleScreen first = ToTitle(game);
+                // The staff picture's fade: a fade-out registered after a finished one is not
+                // finished before it has run.
+                Libraries.ImageFade staff = (Libraries.ImageFade)GameDriver.Field(first, "staffRoll");
+                staff.RegistEffect(Libraries.ImageFade.FadeType.Out, TimeSpan.Zero);
+                game.Step(2);
+                Assert.True(staff.FinishFadeOut);
+                staff.RegistEffect(Libraries.ImageFade.FadeType.Out, TimeSpan.FromSeconds(1));
+                Assert.False(staff.FinishFadeOut);
+                staff.Reset();
+
                 game.Press(Keys.Z);
                 game.Press(Keys.Down);
                 game.Press(Keys.Z);
@@ -168,6 +190,16 @@ namespace TagGame.Tests
                     Retry(game, screen);
                 }
                 Assert.Equal(4, ((EnemyManager)GameDriver.Field(screen, "enemy")).GetEnemyNum());
+
+                // A loading thread that ends between Update's look at loaded and its start of the
+                // thread is not started again, and the flags it raised stand.
+                GameDriver.SetField(screen, "loaded", false);
+                ((Libraries.Fade)GameDriver.Field(screen, "fade")).Reset();
+                game.Step();
+                GameDriver.SetField(screen, "loaded", true);
+                Assert.True((bool)GameDriver.Field(screen, "drawStart"));
+                Assert.False(((LoadingWindow)GameDriver.Field(screen, "loadWindow")).Run);
+                PlayIntro(game, screen);
             }
         }
 
@@ -182,6 +214,12 @@ namespace TagGame.Tests
                 game.StepUntil(() => game.Find<BishamonComponent>() != null);
                 game.Step(60);
                 Assert.Null(game.Find<BishamonComponent>());
+
+                // A manager destroyed and then created again makes effects as before.
+                Fenvarex.BMManager manager = new Fenvarex.BMManager(game.Game.GraphicsDevice, game.Game.Content, "BM/data", 2 * 1024 * 1024, false);
+                manager.Destroy();
+                manager.Create(game.Game.GraphicsDevice, game.Game.Content, "BM/data", 2 * 1024 * 1024, false);
+                Assert.NotNull(manager.CreateEffect("ball"));
             }
         }
 

@@ -47,6 +47,20 @@ namespace TagGame.Tests
         }
 
         [Fact]
+        public void ANewDirectionTurnsTheLightsViewAtTheNextUpdate()
+        {
+            Light light = new Light();
+            light.Direction = Vector3.Normalize(new Vector3(0, 1, 1));
+            light.Initialize();
+            Matrix before = light.View;
+
+            light.Direction = Vector3.Normalize(new Vector3(1, 1, 0));
+            light.Update();
+
+            Assert.NotEqual(before, light.View);
+        }
+
+        [Fact]
         public void LightsAreHandedOverEvenBeforeAnyCameraIsSet()
         {
             RenderData renderData = new RenderData();
