@@ -203,7 +203,7 @@ namespace Libraries
             }
             for (int i = se3dCues.Count - 1; i >= 0; i--)
             {
-                // Stopped cues stay in the lists until Update removes them; they are skipped here
+                // Stopped cues stay in the list until Update removes them; they are skipped here
                 // so they are not paused and kept.
                 if (!se3dCues[i].IsStopped)
                 {

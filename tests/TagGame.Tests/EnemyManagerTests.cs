@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
@@ -228,7 +229,7 @@ namespace TagGame.Tests
                 Cokanos flyer = new Cokanos(game, Startup.bManager, chip.Position, 0, State.BuffEffect.None, 0);
                 GameDriver.SetField(flyer, "syoriDivide", chip.ID % 3);
                 Call(flyer, "CheckStopCokanos");
-                Assert.Equal(new[] { chip }, (System.Collections.Generic.List<SearchChip>)GameDriver.Field(flyer, "oldTarget"));
+                Assert.Equal(new[] { chip }, (List<SearchChip>)GameDriver.Field(flyer, "oldTarget"));
 
                 // A fixed move whose countdown has run out lands on its target.
                 Cokanotos bird = new Cokanotos(game, Startup.bManager, Vector3.Zero, 0);

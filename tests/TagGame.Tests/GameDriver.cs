@@ -161,14 +161,10 @@ namespace TagGame.Tests
             return owner.GetType().GetField(name, Any).GetValue(owner);
         }
 
-        /// <summary>Sets a field of an object, private ones of its base classes included.</summary>
+        /// <summary>Sets a private field of a component, as Field reads one.</summary>
         public static void SetField(object owner, string name, object value)
         {
-            for (Type t = owner.GetType(); ; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, Any | BindingFlags.DeclaredOnly);
-                if (f != null) { f.SetValue(owner, value); return; }
-            }
+            owner.GetType().GetField(name, Any).SetValue(owner, value);
         }
 
         public void Dispose()
