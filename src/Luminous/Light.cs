@@ -89,8 +89,8 @@ namespace Luminous
 
             // Taking the world-aligned box of the frustum corners first gives eight corners even
             // if the frustum is skewed; the fit is looser than the frustum itself.
-            var size = cameraFrustum.GetCorners();
-            var vertices = BoundingBox.CreateFromPoints(size).GetCorners();
+            var corners = cameraFrustum.GetCorners();
+            var vertices = BoundingBox.CreateFromPoints(corners).GetCorners();
 
             for (int i = 0; i < vertices.Length; i++)
             {
