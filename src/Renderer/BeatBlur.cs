@@ -67,7 +67,7 @@ namespace Renderer
             for (int i = 0; i < oneBeat.Length; i++)
             {
                 //スケールとアルファの初期化
-                oneBeat[i].Scale = 1;
+                oneBeat[i].Scale = startScale;
                 oneBeat[i].Alpha = startAlpha;
 
                 oneBeat[i].Clear = false;

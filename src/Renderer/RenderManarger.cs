@@ -115,8 +115,8 @@ namespace Renderer
             Vector4 dayAmbientColor = new Vector4(0.03f, 0.03f, 0.0f, 1.0f);
             Vector4 nightAmbientColor = new Vector4(0.01f, 0.0f, 0.01f, 1.0f);
             float dayFogNear = 2500;
-            float nightFogNear = 18000;
-            float dayFogFar = 100;
+            float dayFogFar = 18000;
+            float nightFogNear = 100;
             float nightFogFar = 1200;
 
             //ブレンドデータを求める
@@ -124,8 +124,8 @@ namespace Renderer
             Vector4 ambientColor = dayAmbientColor * renderData.TagGameData.DayFade + nightAmbientColor * (1.0f - renderData.TagGameData.DayFade);
             // With DayFade 1, fogNear is 2500 and fogFar is 18000. With DayFade 0, they are 100
             // and 1200.
-            float fogNear = dayFogNear * renderData.TagGameData.DayFade + dayFogFar * (1.0f - renderData.TagGameData.DayFade);
-            float fogFar = nightFogNear * renderData.TagGameData.DayFade + nightFogFar * (1.0f - renderData.TagGameData.DayFade);
+            float fogNear = dayFogNear * renderData.TagGameData.DayFade + nightFogNear * (1.0f - renderData.TagGameData.DayFade);
+            float fogFar = dayFogFar * renderData.TagGameData.DayFade + nightFogFar * (1.0f - renderData.TagGameData.DayFade);
 
             //算出したデータを格納
             AllRoundData allRoundData = new AllRoundData();
