@@ -65,13 +65,9 @@ namespace Libraries
 
         public static float GetFrameTicksRate(Game game, GameTime gameTime)
         {
-            float rate = 1.0f;
-
             // 166667 ticks is 16.6667 ms at 100 ns per tick. The result is 1.0 at 60 fps and about
             // 2.0 for a 33.3 ms frame.
-            rate = gameTime.ElapsedGameTime.Ticks / 166667.0f; //166667,0f = 1フレームの時間
-
-            return rate;
+            return gameTime.ElapsedGameTime.Ticks / 166667.0f; //166667,0f = 1フレームの時間
         }
 
         public static float GetFrameMilliSeconds()
