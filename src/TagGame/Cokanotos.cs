@@ -32,9 +32,9 @@ namespace TagGame
     public Cokanotos(Game game, BMManager bManager, Vector3 firstPos, int birthDay)
       : base(game, bManager)
     {
-      this.model = (SkinnedModelGameComponent) new SkinnedModelGameComponent(game);
-      ((SkinnedModelGameComponent) this.model).Initialize("Model\\Enemy\\cokanotoss", firstPos, Matrix.Identity, new Vector3(6.5f), 2f);
-      game.Components.Add((IGameComponent) this.model);
+      this.model = new SkinnedModelGameComponent(game);
+      this.model.Initialize("Model\\Enemy\\cokanotoss", firstPos, Matrix.Identity, new Vector3(6.5f), 2f);
+      game.Components.Add(this.model);
       this.model.ChangeAnimationClip("Fly", false);
       this.state.Initialize();
       this.state.Position = firstPos;
@@ -44,7 +44,7 @@ namespace TagGame
       this.rand = new Random(TimeHelper.GetRondomSeed());
       // Cruise height is 1.9 to 2.6 chip heights, since Next(19, 27) gives 19..26 and is scaled by
       // 0.1; every climb and dive below is measured against this value.
-      this.flyHeight = GameRule.ChipHeight * (float) this.rand.Next(19, 27) * 0.1f;
+      this.flyHeight = GameRule.ChipHeight * this.rand.Next(19, 27) * 0.1f;
       this.evolveTiming = -1;
       this.countFlame = 0;
       this.motionName = "";
@@ -73,10 +73,10 @@ namespace TagGame
         this.state.Position += new Vector3(0.0f, this.yMove, 0.0f);
         // A floor at Y = 10 clamps the fall; a fast impact bounces back at a tenth of its speed,
         // and a slow one ends the fall.
-        if ((double) this.state.Position.Y <= 10.0)
+        if (this.state.Position.Y <= 10.0)
         {
           this.state.Position = new Vector3(this.state.Position.X, 10f, this.state.Position.Z);
-          if ((double) Math.Abs(this.yMove) < 10.0)
+          if (Math.Abs(this.yMove) < 10.0)
           {
             this.yMove = 0.0f;
             this.falledY = this.state.Position.Y;
@@ -105,14 +105,14 @@ namespace TagGame
       }
       // Any nonzero animation speed lifts the enemy off the ground again with a small upward kick
       // and sets the speed back to zero.
-      if ((double) this.model.AnimationSpeed > 1.000000013351432E-4 || (double) this.model.AnimationSpeed < -9.999999747378752E-5)
+      if (this.model.AnimationSpeed > 1.000000013351432E-4 || this.model.AnimationSpeed < -9.999999747378752E-5)
       {
         this.yMove = 2f;
         this.model.AnimationSpeed = 0.0f;
         this.falled = false;
       }
       this.fixMoving = false;
-      ((SkinnedModelGameComponent) this.model).ImageNumber = 1f;
+      this.model.ImageNumber = 1f;
     }
 
     public override void UpdateNight(State playerState)
@@ -136,7 +136,7 @@ namespace TagGame
         }
       }
       this.MoveNight(playerState.Position);
-      ((SkinnedModelGameComponent) this.model).ImageNumber = 0.0f;
+      this.model.ImageNumber = 0.0f;
     }
 
     protected override void SetNewStatus()
@@ -154,12 +154,12 @@ namespace TagGame
       {
         // Flight speed follows the wing cycle. For example, with speed 1 it runs from 1.1x up to
         // 2.2x over frames 0-20, falls back to 1.1x by frame 120, then holds at 1.1x.
-        if ((double) this.countFlame < 20.0 / (double) this.model.AnimationSpeed)
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * (1.0 + (double) this.countFlame * (double) this.model.AnimationSpeed / 20.0 / 2.0)) * 1.1f;
-        else if ((double) this.countFlame < 120.0 / (double) this.model.AnimationSpeed)
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * (2.0 - (double) this.countFlame * (double) this.model.AnimationSpeed / 120.0 / 2.0)) * 1.1f;
+        if (this.countFlame < 20.0 / this.model.AnimationSpeed)
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * (1.0 + (double) this.countFlame * this.model.AnimationSpeed / 20.0 / 2.0)) * 1.1f;
+        else if (this.countFlame < 120.0 / this.model.AnimationSpeed)
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * (2.0 - (double) this.countFlame * this.model.AnimationSpeed / 120.0 / 2.0)) * 1.1f;
         else
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * 1.10000002384186);
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * 1.10000002384186);
       }
       if (FieldManager.SearchManager.Chips.Count > 0)
       {
@@ -168,16 +168,16 @@ namespace TagGame
         // is used.
         if (this.rand.Next(30) == 0)
         {
-          List<SearchChip> all = FieldManager.SearchManager.Chips.FindAll((SearchChip n) => !FieldCollision.LineAndField(new Vector2(n.Position.X, n.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.Bird));
-          if (all.Count <= 0)
-            this.target = new Vector3((float) this.rand.Next(-100, 100), this.state.Position.Y, (float) this.rand.Next(-100, 100));
+          List<SearchChip> visibleChips = FieldManager.SearchManager.Chips.FindAll((SearchChip n) => !FieldCollision.LineAndField(new Vector2(n.Position.X, n.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.Bird));
+          if (visibleChips.Count <= 0)
+            this.target = new Vector3(this.rand.Next(-100, 100), this.state.Position.Y, this.rand.Next(-100, 100));
           else
-            this.target = all[this.rand.Next(all.Count)].Position;
+            this.target = visibleChips[this.rand.Next(visibleChips.Count)].Position;
         }
         // Normalizing a zero vector gives NaN, so the target must differ from the position.
         this.state.Move = Vector3.Normalize(this.target - this.State.Position);
       }
-      float targetAngle = MathHelper.ToDegrees((float) Math.Atan2((double) this.state.Move.X, (double) this.state.Move.Z));
+      float targetAngle = MathHelper.ToDegrees((float) Math.Atan2(this.state.Move.X, this.state.Move.Z));
       // Turns toward the target by homingPower per frame and snaps to the target angle when the
       // next step would pass it.
       if (MyMath.CheckRotateLength(this.state.Rotate, targetAngle))
@@ -200,19 +200,19 @@ namespace TagGame
           this.homingedAngle = 0.0f;
         }
       }
-      this.state.Move = new Vector3((float) Math.Sin((double) MathHelper.ToRadians(this.state.Rotate)), 0.0f, (float) Math.Cos((double) MathHelper.ToRadians(this.state.Rotate))) * this.moveSpeed;
+      this.state.Move = new Vector3((float) Math.Sin(MathHelper.ToRadians(this.state.Rotate)), 0.0f, (float) Math.Cos(MathHelper.ToRadians(this.state.Rotate))) * this.moveSpeed;
       // Below cruise height, the enemy plays the rise clip, stands still for the first frames and
       // then climbs 35 units per frame.
-      if ((double) this.state.Position.Y < (double) this.flyHeight)
+      if (this.state.Position.Y < this.flyHeight)
       {
         this.motionName = "Rise";
         this.model.AnimationSpeed = 1.2f;
-        if ((double) this.countFlame >= 40.0 / (double) this.model.AnimationSpeed)
+        if (this.countFlame >= 40.0 / this.model.AnimationSpeed)
         {
           this.state.Position += new Vector3(0.0f, 35f, 0.0f);
           this.model.AnimationSpeed = 1.15f;
         }
-        this.moveSpeed = (double) this.countFlame < 20.0 / (double) this.model.AnimationSpeed ? 0.0f : 0.8f;
+        this.moveSpeed = this.countFlame < 20.0 / this.model.AnimationSpeed ? 0.0f : 0.8f;
       }
       else
         this.motionName = "Fly";
@@ -228,15 +228,15 @@ namespace TagGame
       this.homingPower = 2.3f;
       if (this.motionName == "Fly")
       {
-        if ((double) this.countFlame < 20.0 / (double) this.model.AnimationSpeed)
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * (1.0 + (double) this.countFlame * (double) this.model.AnimationSpeed / 20.0 / 2.0));
-        else if ((double) this.countFlame < 120.0 / (double) this.model.AnimationSpeed)
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * (2.0 - (double) this.countFlame * (double) this.model.AnimationSpeed / 120.0 / 2.0));
+        if (this.countFlame < 20.0 / this.model.AnimationSpeed)
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * (1.0 + (double) this.countFlame * this.model.AnimationSpeed / 20.0 / 2.0));
+        else if (this.countFlame < 120.0 / this.model.AnimationSpeed)
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * (2.0 - (double) this.countFlame * this.model.AnimationSpeed / 120.0 / 2.0));
         else
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0);
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed);
       }
       this.state.Move = Vector3.Normalize(this.target - this.State.Position);
-      float targetAngle = MathHelper.ToDegrees((float) Math.Atan2((double) this.state.Move.X, (double) this.state.Move.Z));
+      float targetAngle = MathHelper.ToDegrees((float) Math.Atan2(this.state.Move.X, this.state.Move.Z));
       if (MyMath.CheckRotateLength(this.state.Rotate, targetAngle))
       {
         this.state.Rotate -= this.homingPower;
@@ -257,17 +257,17 @@ namespace TagGame
           this.homingedAngle = 0.0f;
         }
       }
-      this.state.Move = new Vector3((float) Math.Sin((double) MathHelper.ToRadians(this.state.Rotate)), 0.0f, (float) Math.Cos((double) MathHelper.ToRadians(this.state.Rotate))) * this.moveSpeed;
-      if ((double) this.state.Position.Y < (double) this.flyHeight)
+      this.state.Move = new Vector3((float) Math.Sin(MathHelper.ToRadians(this.state.Rotate)), 0.0f, (float) Math.Cos(MathHelper.ToRadians(this.state.Rotate))) * this.moveSpeed;
+      if (this.state.Position.Y < this.flyHeight)
       {
         this.motionName = "Rise";
         this.model.AnimationSpeed = 1.2f;
-        if ((double) this.countFlame >= 40.0 / (double) this.model.AnimationSpeed)
+        if (this.countFlame >= 40.0 / this.model.AnimationSpeed)
         {
           this.state.Position += new Vector3(0.0f, 35f, 0.0f);
           this.model.AnimationSpeed = 1.15f;
         }
-        this.moveSpeed = (double) this.countFlame < 20.0 / (double) this.model.AnimationSpeed ? 0.0f : 0.8f;
+        this.moveSpeed = this.countFlame < 20.0 / this.model.AnimationSpeed ? 0.0f : 0.8f;
       }
       else
         this.motionName = "Fly";
@@ -287,7 +287,7 @@ namespace TagGame
         float targetAngle = MathHelper.ToDegrees((float) Math.Atan2((double) playerPos.X - (double) this.state.Position.X, (double) playerPos.Z - (double) this.state.Position.Z));
         // The enemy only steers toward the player during steps 0 to 3; atackStep never reaches 100
         // here.
-        if ((double) this.atackStep < 100.0)
+        if (this.atackStep < 100.0)
         {
           if (MyMath.CheckRotateLength(this.state.Rotate, targetAngle))
           {
@@ -312,23 +312,23 @@ namespace TagGame
         }
         // Step 0 hovers in place for 31 frames with a sound at frame 25, then starts the dive at
         // -45 per frame.
-        if ((double) this.atackStep == 0.0)
+        if (this.atackStep == 0.0)
         {
           ++this.atackStepTime;
           this.moveSpeed = 0.0f;
           this.model.AnimationSpeed = 1f;
-          if ((double) this.atackStepTime == (double) (int) (25.0 / (double) this.model.AnimationSpeed))
+          if (this.atackStepTime == (int) (25.0 / this.model.AnimationSpeed))
             this.moveSound = GameSound.SE.notoss_jump2;
-          if ((double) this.atackStepTime >= 31.0 / (double) this.model.AnimationSpeed)
+          if (this.atackStepTime >= 31.0 / this.model.AnimationSpeed)
           {
-            this.yMove = -45f;
+            this.yMove = -atackFirstSpeed;
             this.atackStep = 1f;
             this.atackStepTime = 0.0f;
-            this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * 0.349999994039536);
+            this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * 0.349999994039536);
           }
           this.motionName = "Attack";
         }
-        if ((double) this.atackStep == 1.0)
+        if (this.atackStep == 1.0)
         {
           this.motionName = "Attack";
           this.model.AnimationSpeed = 1f;
@@ -336,24 +336,24 @@ namespace TagGame
           // out near the ground. For example, at flyHeight 100 that amount is 1012.5 / 80, about
           // 12.7, and the downward speed reaches 0 after about 4 frames.
           this.yMove += 1012.5f / (this.flyHeight - 20f);
-          if ((double) this.yMove >= 0.0)
+          if (this.yMove >= 0.0)
           {
             this.yMove = 0.0f;
             this.atackStepTime = 0.0f;
             this.atackStep = 2f;
           }
-          this.moveSpeed += (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * 0.0250000003725290);
+          this.moveSpeed += (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * 0.0250000003725290);
         }
         // Step 2 skims along the ground for 50 frames and switches to the rise clip from frame 20.
-        if ((double) this.atackStep == 2.0)
+        if (this.atackStep == 2.0)
         {
-          if ((double) this.atackStepTime >= 20.0)
+          if (this.atackStepTime >= 20.0)
             this.motionName = "Rise";
           ++this.atackStepTime;
-          if ((double) this.atackStepTime == (double) (int) (10.0 / (double) this.model.AnimationSpeed) || (double) this.countFlame == (double) (int) (50.0 / (double) this.model.AnimationSpeed))
+          if (this.atackStepTime == (int) (10.0 / this.model.AnimationSpeed) || this.countFlame == (int) (50.0 / this.model.AnimationSpeed))
             this.moveSound = GameSound.SE.notoss_jump2;
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * 1.45000004768371);
-          if ((double) this.atackStepTime >= 50.0)
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * 1.45000004768371);
+          if (this.atackStepTime >= 50.0)
           {
             this.atackStepTime = 0.0f;
             this.atackStep = 3f;
@@ -361,14 +361,14 @@ namespace TagGame
         }
         // Step 3 climbs with steady upward acceleration until it reaches cruise height, which
         // returns the enemy to patrol.
-        if ((double) this.atackStep == 3.0)
+        if (this.atackStep == 3.0)
         {
           this.motionName = "Rise";
           this.yMove += 1012.5f / this.flyHeight * 0.75f;
-          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * 1.0 * 1.70000004768372);
+          this.moveSpeed = (float) ((double) GameRule.EnemyMoveSpeed * BaseSpeed * 1.70000004768372);
         }
-        this.state.Move = new Vector3((float) Math.Sin((double) MathHelper.ToRadians(this.state.Rotate)) * this.moveSpeed, this.yMove, (float) Math.Cos((double) MathHelper.ToRadians(this.state.Rotate)) * this.moveSpeed);
-        if ((double) this.yMove > 0.0 && (double) this.state.Position.Y >= (double) this.flyHeight)
+        this.state.Move = new Vector3((float) Math.Sin(MathHelper.ToRadians(this.state.Rotate)) * this.moveSpeed, this.yMove, (float) Math.Cos(MathHelper.ToRadians(this.state.Rotate)) * this.moveSpeed);
+        if (this.yMove > 0.0 && this.state.Position.Y >= this.flyHeight)
         {
           this.moving = BaseAIEnemy.Moving.Patrol;
           this.state.Position = new Vector3(this.state.Position.X, this.flyHeight, this.state.Position.Z);
@@ -377,12 +377,12 @@ namespace TagGame
       }
       // While carrying an egg in the window from NightLength/2+0.2 to NightLength/2+3.5 seconds
       // left, normal chasing is replaced by the fixed move below.
-      if (!this.havingEgg || TimeManager.GetTimeleft() < (double) GameRule.NightLength / 2.0 + 0.200000002980232 || TimeManager.GetTimeleft() > (double) GameRule.NightLength / 2.0 + 3.5)
+      if (!this.havingEgg || TimeManager.GetTimeleft() < GameRule.NightLength / 2.0 + 0.200000002980232 || TimeManager.GetTimeleft() > GameRule.NightLength / 2.0 + 3.5)
       {
         // Targets are re-evaluated only every third frame.
         if (this.syoriDivide % 3 == 0)
         {
-          if (this.moving != BaseAIEnemy.Moving.StraightRun && (double) this.state.Position.Y >= (double) this.flyHeight && (double) Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < (double) GameRule.ChipSize * 4.5)
+          if (this.moving != BaseAIEnemy.Moving.StraightRun && this.state.Position.Y >= this.flyHeight && Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < GameRule.ChipSize * 4.5)
           {
             if (!FieldCollision.LineAndField(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.Bird))
             {
@@ -392,9 +392,9 @@ namespace TagGame
             else
               this.moving = BaseAIEnemy.Moving.Patrol;
           }
-          else if (this.moving != BaseAIEnemy.Moving.StraightRun && (double) this.state.Position.Y >= (double) this.flyHeight)
+          else if (this.moving != BaseAIEnemy.Moving.StraightRun && this.state.Position.Y >= this.flyHeight)
           {
-            if ((double) Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < (double) GameRule.EnemyViewDistance && !FieldCollision.LineAndField(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.jumper))
+            if (Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < GameRule.EnemyViewDistance && !FieldCollision.LineAndField(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.jumper))
             {
               this.target = playerPos;
               this.moving = BaseAIEnemy.Moving.RouteRun;
@@ -404,7 +404,7 @@ namespace TagGame
           }
           // The dive starts only when the enemy is at cruise height and the player is within 1.5
           // chips with nothing in the way; the heading is aimed straight at the player first.
-          if (GameRule.EnemyFollow && (double) this.state.Position.Y >= (double) this.flyHeight && (!this.havingEgg || TimeManager.GetTimeleft() < (double) GameRule.NightLength / 2.0 + 0.200000002980232 || TimeManager.GetTimeleft() > (double) GameRule.NightLength / 2.0 + 5.0) && (this.moving != BaseAIEnemy.Moving.StraightRun && (double) Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < (double) GameRule.ChipSize * 1.5 && !FieldCollision.LineAndField(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.jumper)))
+          if (GameRule.EnemyFollow && this.state.Position.Y >= this.flyHeight && (!this.havingEgg || TimeManager.GetTimeleft() < GameRule.NightLength / 2.0 + 0.200000002980232 || TimeManager.GetTimeleft() > GameRule.NightLength / 2.0 + 5.0) && (this.moving != BaseAIEnemy.Moving.StraightRun && Microsoft.Xna.Framework.Vector2.Distance(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z)) < GameRule.ChipSize * 1.5 && !FieldCollision.LineAndField(new Microsoft.Xna.Framework.Vector2(playerPos.X, playerPos.Z), new Microsoft.Xna.Framework.Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.jumper)))
           {
             if (this.moving != BaseAIEnemy.Moving.StraightRun)
             {
@@ -417,15 +417,15 @@ namespace TagGame
           }
         }
       }
-      else if (this.moving != BaseAIEnemy.Moving.StraightRun && (double) this.state.Position.Y >= (double) this.flyHeight)
+      else if (this.moving != BaseAIEnemy.Moving.StraightRun && this.state.Position.Y >= this.flyHeight)
       {
         if (this.fixMoving)
-          this.state.Rotate = MathHelper.ToDegrees((float) Math.Atan2((double) this.state.Move.X, (double) this.state.Move.Z));
+          this.state.Rotate = MathHelper.ToDegrees((float) Math.Atan2(this.state.Move.X, this.state.Move.Z));
         else
         {
           // The fixed move lasts until the egg window closes, at 60 frames per second. Its target
           // distance is 28 units per frame, for example 0.5 s gives 30 frames and 840 units.
-          float restTime = (float) (TimeManager.GetTimeleft() - (double) GameRule.NightLength / 2.0);
+          float restTime = (float) (TimeManager.GetTimeleft() - GameRule.NightLength / 2.0);
           this.makeFixMove(28f * restTime * 60f, (int) (restTime * 60f));
         }
       }
@@ -439,14 +439,14 @@ namespace TagGame
       {
         // Each frame the remaining offset is divided by the remaining frames; fixTime of 0 would
         // divide by zero, so that frame snaps to the target instead and moves no further.
-        this.state.Move = (this.fixedPos - this.state.Position) / (float) this.fixTime;
+        this.state.Move = (this.fixedPos - this.state.Position) / this.fixTime;
         if (this.fixTime == 0)
         {
           this.state.Position = this.fixedPos;
           this.state.Move = Vector3.Zero;
           this.fixMoving = false;
         }
-        if ((double) Vector3.Distance(this.fixedPos, this.state.Position) < (double) GameRule.ChipSize * 0.100000001490116)
+        if (Vector3.Distance(this.fixedPos, this.state.Position) < GameRule.ChipSize * 0.100000001490116)
           this.fixMoving = false;
         --this.fixTime;
       }
@@ -467,45 +467,45 @@ namespace TagGame
     /// </summary>
     private void makeFixMove(float idealDistance, int movingTime)
     {
-      List<FieldBlock> all = FieldManager.Block.FindAll((FieldBlock n) => n.EntryType == BlockType.Floor);
-      // Removes floor blocks whose Bird line is blocked, but always keeps at least one so all[0]
-      // stays valid.
-      foreach (FieldBlock fieldBlock in all.FindAll((FieldBlock n) => FieldCollision.LineAndField(new Vector2(n.Position.X, n.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.Bird)))
+      List<FieldBlock> floorBlocks = FieldManager.Block.FindAll((FieldBlock n) => n.EntryType == BlockType.Floor);
+      // Removes floor blocks whose Bird line is blocked, but always keeps at least one so
+      // floorBlocks[0] stays valid.
+      foreach (FieldBlock fieldBlock in floorBlocks.FindAll((FieldBlock n) => FieldCollision.LineAndField(new Vector2(n.Position.X, n.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z), BlockHitType.Bird)))
       {
-        if (all.Count > 1)
-          all.Remove(fieldBlock);
+        if (floorBlocks.Count > 1)
+          floorBlocks.Remove(fieldBlock);
       }
-      Vector3 vector3 = all[0].Position;
-      float num1 = float.MaxValue;
-      float num2 = float.MaxValue;
-      foreach (FieldBlock fieldBlock in all)
+      Vector3 bestPos = floorBlocks[0].Position;
+      float bestGap = float.MaxValue;
+      float bestAngle = float.MaxValue;
+      foreach (FieldBlock fieldBlock in floorBlocks)
       {
-        float num3 = (float) Math.Abs((double) idealDistance - (double) Vector2.Distance(new Vector2(fieldBlock.Position.X, fieldBlock.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z)));
+        float gap = (float) Math.Abs((double) idealDistance - (double) Vector2.Distance(new Vector2(fieldBlock.Position.X, fieldBlock.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z)));
         // First keeps the block closest to idealDistance. Once a block is within half of it, later
         // blocks in range are chosen by smallest angle instead.
-        if ((double) num1 > (double) idealDistance * 0.5)
+        if (bestGap > idealDistance * 0.5)
         {
-          if ((double) num3 < (double) num1)
+          if (gap < bestGap)
           {
-            num1 = num3;
-            vector3 = fieldBlock.Position;
+            bestGap = gap;
+            bestPos = fieldBlock.Position;
           }
         }
-        else if ((double) num3 < (double) idealDistance * 0.5)
+        else if (gap < idealDistance * 0.5)
         {
-          float num4 = MathHelper.ToDegrees((float) Math.Atan2((double) fieldBlock.Position.X - (double) this.state.Position.X, (double) fieldBlock.Position.Z - (double) this.state.Position.Z));
-          if ((double) num4 < (double) num2)
+          float angle = MathHelper.ToDegrees((float) Math.Atan2((double) fieldBlock.Position.X - (double) this.state.Position.X, (double) fieldBlock.Position.Z - (double) this.state.Position.Z));
+          if (angle < bestAngle)
           {
-            num2 = num4;
-            vector3 = fieldBlock.Position;
+            bestAngle = angle;
+            bestPos = fieldBlock.Position;
           }
         }
       }
-      this.fixedPos = vector3;
+      this.fixedPos = bestPos;
       // The fixed move keeps the current height and only moves on the XZ plane.
       this.fixedPos.Y = this.state.Position.Y;
       this.state.Move = this.fixedPos - this.state.Position;
-      this.state.Move /= (float) movingTime;
+      this.state.Move /= movingTime;
       this.fixMoving = true;
       this.fixTime = movingTime;
     }
@@ -513,13 +513,13 @@ namespace TagGame
     public override void UpdateEffect()
     {
       // Spawns the effect three times during the step 0 hover, at frames 25, 30 and 35.
-      if (this.moving == BaseAIEnemy.Moving.StraightRun && (double) this.atackStep == 0.0 && ((double) this.atackStepTime == (double) (int) (25.0 / (double) this.model.AnimationSpeed) || (double) this.atackStepTime == (double) (int) (25.0 / (double) this.model.AnimationSpeed + 5.0) || (double) this.atackStepTime == (double) (int) (25.0 / (double) this.model.AnimationSpeed + 10.0)))
+      if (this.moving == BaseAIEnemy.Moving.StraightRun && this.atackStep == 0.0 && (this.atackStepTime == (int) (25.0 / this.model.AnimationSpeed) || this.atackStepTime == (int) (25.0 / this.model.AnimationSpeed + 5.0) || this.atackStepTime == (int) (25.0 / this.model.AnimationSpeed + 10.0)))
       {
         BishamonComponent bishamonComponent = new BishamonComponent(this.bManager, this.game);
         bishamonComponent.Initialize("tori", this.state.Position, Matrix.CreateRotationY(MathHelper.ToRadians(this.state.Rotate)), new Vector3(100f));
         bishamonComponent.Run = true;
-        this.game.Components.Add((IGameComponent) bishamonComponent);
-        this.effects.Add((BishamonComponent) bishamonComponent);
+        this.game.Components.Add(bishamonComponent);
+        this.effects.Add(bishamonComponent);
       }
     }
   }

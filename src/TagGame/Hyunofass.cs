@@ -31,7 +31,7 @@ namespace TagGame
 				firstPos,
 				Matrix.Identity,
 				new Vector3(8.0f),
-				BaseSpeed);
+				1.0f);
 			game.Components.Add(model);
 			model.ChangeAnimationClip("hyunofas_walk", false);
 			state.Initialize();
