@@ -191,16 +191,16 @@ namespace TagGame
         /// <summary>
         /// 非アクティブ時の更新
         /// </summary>
-        /// <param name="pause"></param>
-        public void PausingModel(bool pause)
+        /// <param name="run"></param>
+        public void PausingModel(bool run)
         {
             // The argument means enable: true runs the model and its effects, and false freezes
             // them.
-            model.Enabled = pause;
+            model.Enabled = run;
 
             for (int i = 0; i < effects.Count; i++)
             {
-                effects[i].Enabled = pause;
+                effects[i].Enabled = run;
 
             }
         }

@@ -301,15 +301,15 @@ namespace TagGame
         /// <summary>
         /// ポーズ中処理
         /// </summary>
-        /// <param name="pause"></param>
-        public void PausingModel(bool pause)
+        /// <param name="run"></param>
+        public void PausingModel(bool run)
         {
 
             foreach (ModelGameComponent model in models)
             {
 
                 // The flag is written straight to Enabled, so true means the models keep updating.
-                model.Enabled = pause;
+                model.Enabled = run;
 
             }
 

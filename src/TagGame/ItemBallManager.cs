@@ -360,16 +360,16 @@ namespace TagGame
         /// <summary>
         /// ポーズ画面中の処理
         /// </summary>
-        /// <param name="pause"></param>
-        public void PausingModel(bool pause)
+        /// <param name="run"></param>
+        public void PausingModel(bool run)
         {
             foreach (ItemField field in fields)
             {
-                field.PausingModel(pause);
+                field.PausingModel(run);
             }
             foreach (BishamonComponent c in effects)
             {
-                c.Enabled = pause;
+                c.Enabled = run;
             }
         }
     }

@@ -74,12 +74,12 @@ namespace TagGame
             }
         }
 
-        public void PausingModel(bool pause)
+        public void PausingModel(bool run)
         {
             for (int i = 0; i < effecter.Count; i++)
             {
                 // The flag is copied straight into Enabled, so passing true enables the effects.
-                effecter[i].Enabled = pause;
+                effecter[i].Enabled = run;
             }
         }
     }

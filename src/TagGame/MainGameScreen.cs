@@ -353,17 +353,17 @@ namespace TagGame
         /// <summary>
         /// ポーズ
         /// </summary>
-        /// <param name="pause"></param>
-        private void SetPause(bool pause)
+        /// <param name="run"></param>
+        private void SetPause(bool run)
         {
             // The argument means "running": true enables the camera and unpauses every model and
             // the sky, and false freezes them.
-            camera.Enabled = pause;
-            player.PausingModel(pause);
-            enemy.PausingModel(pause);
-            itemBall.PausingModel(pause);
-            fieldModel.PausingModel(pause);
-            sky.SetPause(pause);
+            camera.Enabled = run;
+            player.PausingModel(run);
+            enemy.PausingModel(run);
+            itemBall.PausingModel(run);
+            fieldModel.PausingModel(run);
+            sky.SetPause(run);
         }
 
         /// <summary>

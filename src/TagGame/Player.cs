@@ -473,16 +473,16 @@ namespace TagGame
         /// <summary>
         /// 一時停止
         /// </summary>
-        /// <param name="pause"></param>
-        public void PausingModel(bool pause)
+        /// <param name="run"></param>
+        public void PausingModel(bool run)
         {
             // The argument is assigned straight to Enabled, so passing true enables the model and
             // effects and false stops them.
-            model.Enabled = pause;
+            model.Enabled = run;
 
             foreach (var item in effects)
             {
-                item.Enabled = pause;
+                item.Enabled = run;
             }
 
         }

@@ -204,13 +204,12 @@ namespace TagGame
         /// <summary>
         /// 一時停止中はsetPauseを使う
         /// </summary>
-        /// <param name="pause"></param>
-        public void SetPause(bool pause)
+        /// <param name="run"></param>
+        public void SetPause(bool run)
         {
 
-            // Sets the run flag directly, so passing false freezes the sky; despite the
-            // parameter's name, true lets it run.
-            run = pause;
+            // Sets the run flag directly, so passing false freezes the sky and true lets it run.
+            this.run = run;
 
         }
 
