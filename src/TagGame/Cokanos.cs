@@ -587,7 +587,7 @@ namespace TagGame
                 }
 
                 //通過済みのナビを消去
-                if (this.oldTarget.Count > 10)
+                if (this.oldTarget.Count > logNum)
                 {
                     this.oldTarget.RemoveRange(0, 1);
                 }
@@ -655,9 +655,9 @@ namespace TagGame
                         {
                             state.Rotate = angle;
                             //回避モードに突入
-                            this.avoidTime = 10;
+                            this.avoidTime = logNum;
                             this.avoidRotate = RouteMaker.RotateAvoid(this.state.Position, this.state.Rotate, this.state.Radius * 2, 40f);
-                            this.avoidRotate *= 10;
+                            this.avoidRotate *= logNum;
                             state.Rotate += this.avoidRotate;
                             state.Move = new Vector3((float)Math.Sin(MathHelper.ToRadians(state.Rotate)),
                                 0, (float)Math.Cos(MathHelper.ToRadians(state.Rotate))) * moveSpeed;

@@ -284,7 +284,7 @@ namespace TagGame
     {
       if (this.moving == BaseAIEnemy.Moving.StraightRun)
       {
-        float targetAngle = MathHelper.ToDegrees((float) Math.Atan2((double) playerPos.X - (double) this.state.Position.X, (double) playerPos.Z - (double) this.state.Position.Z));
+        float targetAngle = MathHelper.ToDegrees((float) Math.Atan2((double) playerPos.X - this.state.Position.X, (double) playerPos.Z - this.state.Position.Z));
         // The enemy only steers toward the player during steps 0 to 3; atackStep never reaches 100
         // here.
         if (this.atackStep < 100.0)
@@ -409,7 +409,7 @@ namespace TagGame
             if (this.moving != BaseAIEnemy.Moving.StraightRun)
             {
               this.yMove = 0.0f;
-              this.state.Rotate = MathHelper.ToDegrees((float) Math.Atan2((double) playerPos.X - (double) this.state.Position.X, (double) playerPos.Z - (double) this.state.Position.Z));
+              this.state.Rotate = MathHelper.ToDegrees((float) Math.Atan2((double) playerPos.X - this.state.Position.X, (double) playerPos.Z - this.state.Position.Z));
               this.atackStep = 0.0f;
               this.atackStepTime = 0.0f;
             }
@@ -480,7 +480,7 @@ namespace TagGame
       float bestAngle = float.MaxValue;
       foreach (FieldBlock fieldBlock in floorBlocks)
       {
-        float gap = (float) Math.Abs((double) idealDistance - (double) Vector2.Distance(new Vector2(fieldBlock.Position.X, fieldBlock.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z)));
+        float gap = (float) Math.Abs((double) idealDistance - Vector2.Distance(new Vector2(fieldBlock.Position.X, fieldBlock.Position.Z), new Vector2(this.state.Position.X, this.state.Position.Z)));
         // First keeps the block closest to idealDistance. Once a block is within half of it, later
         // blocks in range are chosen by smallest angle instead.
         if (bestGap > idealDistance * 0.5)
@@ -493,7 +493,7 @@ namespace TagGame
         }
         else if (gap < idealDistance * 0.5)
         {
-          float angle = MathHelper.ToDegrees((float) Math.Atan2((double) fieldBlock.Position.X - (double) this.state.Position.X, (double) fieldBlock.Position.Z - (double) this.state.Position.Z));
+          float angle = MathHelper.ToDegrees((float) Math.Atan2((double) fieldBlock.Position.X - this.state.Position.X, (double) fieldBlock.Position.Z - this.state.Position.Z));
           if (angle < bestAngle)
           {
             bestAngle = angle;

@@ -215,13 +215,13 @@ namespace TagGame
 
             Game.Components.Add(countAttack);
 
-            // The array holds ten entries for stages 1 to 10. Draw reads it at StageNumber - 1, so
-            // a stage number outside 1..10 would index past it.
-            stagePics = new Texture2D[10];
+            // The array holds one entry per stage, 1 to MaxStageNumber. Draw reads it at
+            // StageNumber - 1, so a stage number outside that range would index past it.
+            stagePics = new Texture2D[GameRule.MaxStageNumber];
 
-            for (int num = 1; num <= 10; num++)
+            for (int stage = 1; stage <= GameRule.MaxStageNumber; stage++)
             {
-                stagePics[num-1] = content.Load<Texture2D>("Image\\UI\\day_" + num);
+                stagePics[stage-1] = content.Load<Texture2D>("Image\\UI\\day_" + stage);
             }
 
             // loaded and drawStart are raised last, once every field above is ready for Update
@@ -833,7 +833,7 @@ namespace TagGame
                 camera.Target = CameraMotion.FollowMove(camera.Target, new Vector3(player.PState.Position.X, player.PState.Position.Y + GameRule.CameraClearHeight,
                                                                                             player.PState.Position.Z), 1.2f);
                 camera.ReferenceTranslate = CameraMotion.FollowRotate(camera.ReferenceTranslate, GameRule.CameraDistante, 
-                                                                                            (float)(180 + player.PState.Rotate), 1.8f);
+                                                                                            180 + player.PState.Rotate, 1.8f);
                 camera.ReferenceTranslate = CameraMotion.FollowHeight(camera.ReferenceTranslate, GameRule.CameraClearHeight, 1.8f);
             }
             else if(Timer.Counting)
@@ -901,7 +901,7 @@ namespace TagGame
                                                         player.PState.Position.Y + GameRule.CameraResultHeight,
                                                         player.PState.Position.Z + 250 * (float)Math.Sin(MathHelper.ToRadians(player.PState.Rotate))), 1);
                 camera.ReferenceTranslate = CameraMotion.FollowRotate(camera.ReferenceTranslate, GameRule.CameraResultDistante,
-                                                                      (float)(220 + player.PState.Rotate), 1f);
+                                                                      220 + player.PState.Rotate, 1f);
                 camera.ReferenceTranslate = CameraMotion.FollowHeight(camera.ReferenceTranslate, GameRule.CameraResultHeight, 1);
             }
         }
@@ -931,7 +931,7 @@ namespace TagGame
                 camera.Target = CameraMotion.FollowMove(camera.Target, new Vector3(player.PState.Position.X, player.PState.Position.Y + GameRule.CameraClearHeight,
                                                                                             player.PState.Position.Z), 1.2f);
                 camera.ReferenceTranslate = CameraMotion.FollowRotate(camera.ReferenceTranslate, GameRule.CameraDistante,
-                                                                                            (float)(180 + player.PState.Rotate), 1.8f);
+                                                                                            180 + player.PState.Rotate, 1.8f);
                 camera.ReferenceTranslate = CameraMotion.FollowHeight(camera.ReferenceTranslate, GameRule.CameraClearHeight, 1.8f);
             }
             else if (Timer.Counting)
@@ -960,7 +960,7 @@ namespace TagGame
                 camera.Target = CameraMotion.FollowMove(camera.Target, new Vector3(player.PState.Position.X, player.PState.Position.Y + GameRule.CameraHeight,
                                                                                             player.PState.Position.Z), 1.2f);
                 camera.ReferenceTranslate = CameraMotion.FollowRotate(camera.ReferenceTranslate, GameRule.CameraDistante,
-                                                                                            (float)(160 + player.DieAngle), 1.8f);
+                                                                                            160 + player.DieAngle, 1.8f);
             }
             else if (Timer.Counting)
             {
@@ -1019,7 +1019,7 @@ namespace TagGame
                                                         player.PState.Position.Y + GameRule.CameraResultHeight,
                                                         player.PState.Position.Z + 220 * (float)Math.Sin(MathHelper.ToRadians(160 + player.DieAngle))), 1);
                 camera.ReferenceTranslate = CameraMotion.FollowRotate(camera.ReferenceTranslate, GameRule.CameraResultDistante,
-                                                                      (float)(140 + player.DieAngle), 1f);
+                                                                      140 + player.DieAngle, 1f);
                 camera.ReferenceTranslate = CameraMotion.FollowHeight(camera.ReferenceTranslate, GameRule.CameraGameoverHeight, 1);
 
             }
@@ -1162,11 +1162,10 @@ namespace TagGame
             else if (scene == Scene.Ready)
             {
 
-                State z = player.PState;
                 // The approach is slow while the camera is beyond 1000 units, at 0.15 move and
                 // 0.07 turn. Inside that distance it speeds up to 0.3 so it can settle behind the
                 // player.
-                if (Vector3.Distance(z.Position, camera.Position) > 1000)
+                if (Vector3.Distance(player.PState.Position, camera.Position) > 1000)
                 {
                     camera.Target = CameraMotion.FollowMove(camera.Target, new Vector3(player.PState.Position.X, player.PState.Position.Y + GameRule.CameraHeight,
                                                                                             player.PState.Position.Z), 0.15f);

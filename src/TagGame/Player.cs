@@ -316,7 +316,7 @@ namespace TagGame
                     {
                         // Atan2(X, Z) gives degrees measured from +Z toward +X, the same
                         // convention used for state.Rotate and the aim angle in CheckHit.
-                        state.Rotate = (float)MathHelper.ToDegrees((float)(Math.Atan2(InputMove.X, InputMove.Z)));
+                        state.Rotate = MathHelper.ToDegrees((float)Math.Atan2(InputMove.X, InputMove.Z));
                     }
 
                     //向いてる方向を設定
@@ -334,8 +334,8 @@ namespace TagGame
                     {
                         // Steps Angle toward resetAngleValue by four times the rotate speed per
                         // frame, choosing the direction from CheckRotateLength.
-                        bool temp = MyMath.CheckRotateLength(Angle, resetAngleValue);
-                        if (temp)
+                        bool decreaseAngle = MyMath.CheckRotateLength(Angle, resetAngleValue);
+                        if (decreaseAngle)
                         {
                             Angle -= GameRule.PlayerRotateSpeed * 4;
                         }
@@ -345,7 +345,7 @@ namespace TagGame
                         }
 
                         //強制終了
-                        if (temp != MyMath.CheckRotateLength(Angle, resetAngleValue))
+                        if (decreaseAngle != MyMath.CheckRotateLength(Angle, resetAngleValue))
                         {
                             Angle = resetAngleValue;
                             resetAngle = false;

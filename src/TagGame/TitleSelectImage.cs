@@ -261,7 +261,7 @@ namespace TagGame
                 rectImage.Height = (int)(rects[i].Height * indexScale[i]);
 
                 //スケール値から色の強さを決める値 0.0f～1.0fを求める
-                float colorPower = ((float)indexScale[i] - minScale) / (maxScale - minScale);
+                float colorPower = (indexScale[i] - minScale) / (maxScale - minScale);
 
                 //昼の画像
                 if (nightAlpha < 1.0f)
