@@ -166,7 +166,7 @@ namespace TagGame
         /// <summary>
         /// レンダリングデータの更新
         /// </summary>
-        public void UpdataRenderData(int enemyCount, Renderer.RenderData renderData)
+        public void UpdataRenderData(int enemyIndex, Renderer.RenderData renderData)
         {
             Renderer.ObjectData enemyData = new Renderer.ObjectData();
 
@@ -183,9 +183,9 @@ namespace TagGame
             enemyData.PaintFind = state.Buff == State.BuffEffect.Paint;
             enemyData.ShadowEffectuse = true;
 
-            // The key must be unique per enemy, so the caller passes a distinct enemyCount; a
-            // repeated count would go into the same slot.
-            renderData.SetObjectData("enemy" + enemyCount.ToString(), enemyData);
+            // The key must be unique per enemy, so the caller passes a distinct enemyIndex; a
+            // repeated index would go into the same slot.
+            renderData.SetObjectData("enemy" + enemyIndex.ToString(), enemyData);
         }
 
         /// <summary>
@@ -253,12 +253,12 @@ namespace TagGame
             float angleRad = MathHelper.ToRadians(angle);
 
             // The angle is in degrees: 0 faces +Z and 90 faces +X.
-            Vector3 angles = new Vector3(
+            Vector3 forward = new Vector3(
                 (float)Math.Sin(angleRad), 0, (float)Math.Cos(angleRad));
-            angles.Normalize();
+            forward.Normalize();
 
             listener.Position = playerPosition;
-            listener.Forward = angles;
+            listener.Forward = forward;
             emitter.Position = model.Position;
         }
 

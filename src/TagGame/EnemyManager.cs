@@ -403,8 +403,8 @@ namespace TagGame
         /// </summary>
         void LayEggs()
         {
-            int num = members.Count;
-            for (int i = 0; i < num; i++)
+            int memberCount = members.Count;
+            for (int i = 0; i < memberCount; i++)
             {
                 Member m = members[i];
                 if (!m.Enemy.havingEgg)

@@ -237,7 +237,7 @@ namespace TagGame
                         {
                             // Set when one of the four corner patterns below matches, so the
                             // default block for this tile is replaced by a block with id 1000.
-                            bool flag = false;
+                            bool cornerBlockAdded = false;
                             //水路なら水路追加
                             if (tileValue == 210)
                             {
@@ -257,7 +257,7 @@ namespace TagGame
                                                                          -GameRule.ChipHeight,
                                                                          GameRule.ChipSize*z), BlockType.Block,
                                                              1000));
-                                    flag = true;
+                                    cornerBlockAdded = true;
                                 }
                             //もう一個下
                             if (z < chip.Count - 1 && x > 0 && tileValue != 210)
@@ -268,7 +268,7 @@ namespace TagGame
                                                                          -GameRule.ChipHeight,
                                                                          GameRule.ChipSize*z), BlockType.Block,
                                                              1000));
-                                    flag = true;
+                                    cornerBlockAdded = true;
                                 }
                             //もう一個下
                             if (z < chip.Count - 1 && x < line.Length - 1 && tileValue != 210)
@@ -279,7 +279,7 @@ namespace TagGame
                                                                          -GameRule.ChipHeight,
                                                                          GameRule.ChipSize*z), BlockType.Block,
                                                              1000));
-                                    flag = true;
+                                    cornerBlockAdded = true;
                                 }
                             //もう一個下
                             if (z > 0 && x < line.Length - 1 && tileValue != 210)
@@ -290,9 +290,9 @@ namespace TagGame
                                                                          -GameRule.ChipHeight,
                                                                          GameRule.ChipSize*z), BlockType.Block,
                                                              1000));
-                                    flag = true;
+                                    cornerBlockAdded = true;
                                 }
-                            if (!flag)
+                            if (!cornerBlockAdded)
                             {
                                 //さっきのブロック
                                 Block.Add(new FieldBlock(new Vector3(GameRule.ChipSize*x,
@@ -599,7 +599,7 @@ namespace TagGame
             }
 
 
-            int num = 1;
+            int chipId = 1;
             for (int zChip = 0; zChip < chip.Count; zChip++)
             {
                 for (int xChip = 0; xChip < chip[zChip].Length; xChip++)
@@ -617,14 +617,14 @@ namespace TagGame
                             SearchManager.Chips.Add(new SearchChip(
                                 new Vector3(GameRule.ChipSize*xChip, 0,
                                             GameRule.ChipSize*zChip),
-                                num++)
+                                chipId++)
                                 );
                             break;
                     }
                 }
             }
 
-            num++;
+            chipId++;
             SearchManager.MakePairs();
         }
 

@@ -275,8 +275,8 @@ namespace TagGame
             int posY = TexState.rect_left2.Y + 17;
             // Only two digits are drawn, so counts must stay in 0 to 99; 100 or more indexes past
             // the ten digit textures.
-            int num1 = eggNum % 10;
-            int num2 = eggNum / 10;
+            int onesDigit = eggNum % 10;
+            int tensDigit = eggNum / 10;
             int sizeX = (int)(TexState.vec_targetNum.X * eggNumScale);
             int sizeY = (int)(TexState.vec_targetNum.Y * eggNumScale);
             // Centres the scaled digit on the normal digit cell; at scale 1.5 a 40-wide cell gives
@@ -288,41 +288,41 @@ namespace TagGame
             // through negative values during the pop-up.
             float Alpha = 2 - eggNumScale;
 
-            spriteBatch.Draw(enemys[num1], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
-            spriteBatch.Draw(enemys[num2], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
-            spriteBatch.Draw(enemysN[num1], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha  * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
-            spriteBatch.Draw(enemysN[num2], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemys[onesDigit], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemys[tensDigit], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemysN[onesDigit], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha  * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemysN[tensDigit], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
 
             if (eggNumScale > 1)
             {
-                spriteBatch.Draw(enemys[num1], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha);
-                spriteBatch.Draw(enemys[num2], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha);
-                spriteBatch.Draw(enemysN[num1], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
-                spriteBatch.Draw(enemysN[num2], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
+                spriteBatch.Draw(enemys[onesDigit], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha);
+                spriteBatch.Draw(enemys[tensDigit], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha);
+                spriteBatch.Draw(enemysN[onesDigit], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
+                spriteBatch.Draw(enemysN[tensDigit], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
             }
 
             posX = TexState.rect_left2.X + 172;
             posX2 = TexState.rect_left2.X + 142;
             posY = TexState.rect_left2.Y + 17;
-            num1 = enemyNum % 10;
-            num2 = enemyNum / 10;
+            onesDigit = enemyNum % 10;
+            tensDigit = enemyNum / 10;
             sizeX = (int)(TexState.vec_targetNum.X * enemyNumScale);
             sizeY = (int)(TexState.vec_targetNum.Y * enemyNumScale);
             posSubX = (TexState.vec_targetNum.X - sizeX) / 2;
             posSubY = (TexState.vec_targetNum.Y - sizeY) / 2;
             Alpha = 2 - enemyNumScale;
 
-            spriteBatch.Draw(enemys[num1], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
-            spriteBatch.Draw(enemys[num2], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
-            spriteBatch.Draw(enemysN[num1], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
-            spriteBatch.Draw(enemysN[num2], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemys[onesDigit], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemys[tensDigit], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemysN[onesDigit], new Rectangle(posX, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
+            spriteBatch.Draw(enemysN[tensDigit], new Rectangle(posX2, posY, TexState.vec_targetNum.X, TexState.vec_targetNum.Y), Color.White * nightAlpha * (float)Math.Sin(Alpha * 200 / Math.PI * 2));
 
             if (enemyNumScale > 1)
             {
-                spriteBatch.Draw(enemys[num1], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha );
-                spriteBatch.Draw(enemys[num2], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha );
-                spriteBatch.Draw(enemysN[num1], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
-                spriteBatch.Draw(enemysN[num2], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
+                spriteBatch.Draw(enemys[onesDigit], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha );
+                spriteBatch.Draw(enemys[tensDigit], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White * Alpha );
+                spriteBatch.Draw(enemysN[onesDigit], new Rectangle(posX + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
+                spriteBatch.Draw(enemysN[tensDigit], new Rectangle(posX2 + posSubX, posY + posSubY, sizeX, sizeY), Color.White *nightAlpha* Alpha);
             }
 
             // The shadow copy is drawn first, offset and tinted black, so the rotating dial is
@@ -405,14 +405,14 @@ namespace TagGame
 
             if (TimeManager.Day == TimeManager.DayState.Night)
             {
-                foreach (var i in findMarker.GetMark())
+                foreach (var mark in findMarker.GetMark())
                 {
                     Rectangle r1;
-                    r1.X = (int)i.Position.X;
-                    r1.Y = (int)i.Position.Y;
-                    r1.Width = (int)(TexState.vec_findMark.X * i.Scale);
-                    r1.Height = (int)(TexState.vec_findMark.Y * i.Scale);
-                    spriteBatch.Draw(findMarkTex, r1, null, Color.White * i.Alpha, MathHelper.ToRadians(i.Rotate), new Vector2(findMarkTex.Width / 2, findMarkTex.Height / 2), SpriteEffects.None, 0);
+                    r1.X = (int)mark.Position.X;
+                    r1.Y = (int)mark.Position.Y;
+                    r1.Width = (int)(TexState.vec_findMark.X * mark.Scale);
+                    r1.Height = (int)(TexState.vec_findMark.Y * mark.Scale);
+                    spriteBatch.Draw(findMarkTex, r1, null, Color.White * mark.Alpha, MathHelper.ToRadians(mark.Rotate), new Vector2(findMarkTex.Width / 2, findMarkTex.Height / 2), SpriteEffects.None, 0);
                 }
             }
 

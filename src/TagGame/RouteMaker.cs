@@ -129,47 +129,46 @@ namespace TagGame
 
                 if (searchChips.Count > 0)
                 {
-                    SearchChip chips = searchChips[0];
-                    int targetNum = -1;
+                    SearchChip targetChip = searchChips[0];
+                    int targetProbability = -1;
                     float targetDistace = float.MaxValue;
                     foreach (var sl in searchChips)
                     {
-                        int num = -1;
-                        num = Probabilitys.Find(n => n.ID == sl.ID).Probability;
+                        int probability = Probabilitys.Find(n => n.ID == sl.ID).Probability;
                         // A higher probability replaces the pick; the equality check below then
                         // runs for the same chip and compares it with itself, which leaves the
                         // pick unchanged.
-                        if (targetNum < num)
+                        if (targetProbability < probability)
                         {
-                            targetNum = num;
-                            chips = sl;
+                            targetProbability = probability;
+                            targetChip = sl;
                             // On the first step there is no previous chip, so no distance is
                             // recorded and the tie-break uses rand instead.
                             if (i != 0) targetDistace = Vector2.Distance(new Vector2(Route[i - 1].Position.X, Route[i - 1].Position.Z), new Vector2(sl.Position.X, sl.Position.Z));
                         }
 
-                        if (targetNum == num)
+                        if (targetProbability == probability)
                         {
                             if (i != 0)
                             {
-                                var nX = Vector2.Distance(new Vector2(Route[i - 1].Position.X, Route[i - 1].Position.Z), new Vector2(sl.Position.X, sl.Position.Z));
-                                if (targetDistace > nX)
+                                var distance = Vector2.Distance(new Vector2(Route[i - 1].Position.X, Route[i - 1].Position.Z), new Vector2(sl.Position.X, sl.Position.Z));
+                                if (targetDistace > distance)
                                 {
-                                    targetNum = num;
-                                    chips = sl;
-                                    targetDistace = nX;
+                                    targetProbability = probability;
+                                    targetChip = sl;
+                                    targetDistace = distance;
                                 }
                             }
                             else if (rand.Next(2) == 0)
                             {
-                                targetNum = num;
-                                chips = sl;
+                                targetProbability = probability;
+                                targetChip = sl;
                                 targetDistace = Vector2.Distance(new Vector2(position.X, position.Z), new Vector2(sl.Position.X, sl.Position.Z));
                             }
                         }
                     }
 
-                    Route.Add(chips);
+                    Route.Add(targetChip);
                 }
                 else
                 {
@@ -477,16 +476,16 @@ namespace TagGame
         {
             List<SearchChip> chips;
             chips = FieldManager.SearchManager.Chips.FindAll(n => Vector3.Distance(position, n.Position) <= GameRule.ChipSize * 10f);
-            List<SearchChip> currentChip = new List<SearchChip>();
+            List<SearchChip> reachableChips = new List<SearchChip>();
             foreach (var chip in chips)
             {
                 if (!FieldCollision.LineAndField(new Vector2(chip.Position.X, chip.Position.Z), new Vector2(position.X, position.Z), BlockHitType.walker))
                 {
-                    currentChip.Add(chip);
+                    reachableChips.Add(chip);
                 }
             }
 
-            return currentChip;
+            return reachableChips;
         }
 
         /// <summary>

@@ -57,15 +57,15 @@ namespace TagGame
 		{
 			// slideNum must be non-zero. Example: slideNum 4 and currentIndex 5 give page 1, so
 			// items 4 to 7 sit home, 0 to 3 go off left and 8 on go off right.
-			int rnd = currentIndex / slideNum;
+			int page = currentIndex / slideNum;
 			for (int i=0; i < rects.Count; ++i)
 			{
 				int nextPos;
-				if (i < slideNum * rnd)
+				if (i < slideNum * page)
 				{
 					nextPos = -rects[i].Width - 50;
 				}
-				else if (i >= slideNum * (rnd + 1))
+				else if (i >= slideNum * (page + 1))
 				{
 					nextPos = GameRule.WindowWidth + 50;
 				}
@@ -100,15 +100,15 @@ namespace TagGame
 
 		public override void Update(GameTime gameTime)
 		{
-			int rnd = currentIndex / slideNum;
+			int page = currentIndex / slideNum;
 			for (int i=0; i < rects.Count; ++i)
 			{
 				int nextPos;
-				if (i < slideNum * rnd)
+				if (i < slideNum * page)
 				{
 					nextPos = Slide(-rects[i].Width - 50, rects[i].X);
 				}
-				else if (i >= slideNum * (rnd + 1))
+				else if (i >= slideNum * (page + 1))
 				{
 					nextPos = Slide(GameRule.WindowWidth + 50, rects[i].X);
 				}

@@ -138,7 +138,7 @@ namespace TagGame
 
             // Positions that come before any kind line are filed under Green.
             EnemyKind kind = StageData.EnemyKind.Green;
-            int rate = 0;
+            int lineIndex = 0;
 
             while (sr.Peek() >= 0)
             {
@@ -147,7 +147,7 @@ namespace TagGame
 
                 // Line 1 of the file holds the player cell X, cell Z and the starting rotation,
                 // with the rotation used as given.
-                if (rate == 0)  // プレイヤーの初期位置
+                if (lineIndex == 0)  // プレイヤーの初期位置
                 {
                     PlayerFirstPos = new Vector3(GameRule.ChipSize * Single.Parse(strs[0]), 0, GameRule.ChipSize * Single.Parse(strs[1]));
                     PlayerFirstRotate = Single.Parse(strs[2]);
@@ -155,7 +155,7 @@ namespace TagGame
 
                 // Line 2 holds the clear day followed by one maximum count per enemy kind, so it
                 // needs at least four fields.
-                if (rate == 1)  // クリア日数
+                if (lineIndex == 1)  // クリア日数
                 {
                     ClearDay = Int32.Parse(strs[0]);
 
@@ -165,7 +165,7 @@ namespace TagGame
                     }
                 }
 
-                if (rate >= 2)  // 敵の属性
+                if (lineIndex >= 2)  // 敵の属性
                 {
                     // From line 3 on, a line with a single field, T, F or S, switches the current
                     // enemy kind; any other single value is ignored and the previous kind is kept.
@@ -187,7 +187,7 @@ namespace TagGame
                     }
                 }
 
-                rate++;
+                lineIndex++;
             }
 
             sr.Close();

@@ -132,30 +132,29 @@ namespace TagGame
 
             spriteBatch.Begin();
             spriteBatch.Draw(texture, rect, Color.White * alpha);
-            // The names are swapped: h is used as the digit width, 13% of the banner width, and w
-            // as its height, 70% of the banner height.
-            float h = rect.Width * 0.13f;
-            float w = rect.Height * 0.7f;
+            // Each digit is 13% of the banner width wide and 70% of the banner height tall.
+            float digitWidth = rect.Width * 0.13f;
+            float digitHeight = rect.Height * 0.7f;
             spriteBatch.Draw(number[(int)count / 10],
                 new Rectangle((int)(rect.X + rect.Width * 0.09f),
-                    (int)(rect.Y + rect.Height / 2 - w / 2), (int)h, (int)w), Color.White * alpha);
+                    (int)(rect.Y + rect.Height / 2 - digitHeight / 2), (int)digitWidth, (int)digitHeight), Color.White * alpha);
             spriteBatch.Draw(number[(int)count % 10],
                 new Rectangle((int)(rect.X + rect.Width * 0.24f),
-                    (int)(rect.Y + rect.Height / 2 - w / 2), (int)h, (int)w), Color.White * alpha);
+                    (int)(rect.Y + rect.Height / 2 - digitHeight / 2), (int)digitWidth, (int)digitHeight), Color.White * alpha);
             if (shadowAlpha < 1.0f && shadowAlpha > 0)
             {
                 const float expand = 0.5f;
                 // The enlarged copy grows from 1x to 1.5x as shadowAlpha falls, and is shifted
                 // left by half of the added width so it stays centred.
                 float scale = expand * (1 - shadowAlpha) + 1;
-                float h2 = h * scale;
-                float w2 = w * scale;
+                float grownWidth = digitWidth * scale;
+                float grownHeight = digitHeight * scale;
                 spriteBatch.Draw(number[(int)count / 10],
-                    new Rectangle((int)(rect.X + rect.Width * 0.09f - (h2 - h) / 2.0f),
-                        (int)(rect.Y + rect.Height / 2 - w2 / 2), (int)h2, (int)w2), Color.White * shadowAlpha);
+                    new Rectangle((int)(rect.X + rect.Width * 0.09f - (grownWidth - digitWidth) / 2.0f),
+                        (int)(rect.Y + rect.Height / 2 - grownHeight / 2), (int)grownWidth, (int)grownHeight), Color.White * shadowAlpha);
                 spriteBatch.Draw(number[(int)count % 10],
-                    new Rectangle((int)(rect.X + rect.Width * 0.24f - (h2 - h) / 2.0f),
-                        (int)(rect.Y + rect.Height / 2 - w2 / 2), (int)h2, (int)w2), Color.White * shadowAlpha);
+                    new Rectangle((int)(rect.X + rect.Width * 0.24f - (grownWidth - digitWidth) / 2.0f),
+                        (int)(rect.Y + rect.Height / 2 - grownHeight / 2), (int)grownWidth, (int)grownHeight), Color.White * shadowAlpha);
             }
             spriteBatch.End();
             base.Draw(gameTime);

@@ -689,8 +689,8 @@ namespace TagGame
             Renderer.TagGameData gameData = renderData.TagGameData;
 
             // DayFade is 1 in daytime and 0 at night, and follows the time rate during each
-            // transition; the local variable hides the fade field.
-            float fade = TimeManager.Day == TimeManager.DayState.Daytime ? 1.0f :
+            // transition.
+            float dayFade = TimeManager.Day == TimeManager.DayState.Daytime ? 1.0f :
                 TimeManager.Day == TimeManager.DayState.Night ? 0 :
                 TimeManager.Day == TimeManager.DayState.InDaytime ? TimeManager.GetTimeRate() :
                 TimeManager.Day == TimeManager.DayState.InNight ? 1.0f - TimeManager.GetTimeRate() : 0;
@@ -710,7 +710,7 @@ namespace TagGame
 
 
 
-            gameData.DayFade = fade;
+            gameData.DayFade = dayFade;
             gameData.NoFog = true;
             renderData.SetTagGameData(gameData);
 
@@ -735,7 +735,7 @@ namespace TagGame
 
             // This is the inverse of the backdrop value: 1 at night and 0 in daytime. It blends in
             // the night title image, the night press image and the night menu skin.
-            float fade = TimeManager.Day == TimeManager.DayState.Night ? 1.0f :
+            float nightAlpha = TimeManager.Day == TimeManager.DayState.Night ? 1.0f :
                 TimeManager.Day == TimeManager.DayState.InNight ? TimeManager.GetTimeRate() :
                 TimeManager.Day == TimeManager.DayState.InDaytime ? 1.0f - TimeManager.GetTimeRate() : 0;
 
@@ -745,7 +745,7 @@ namespace TagGame
                 // The day title is drawn fully and the night title is laid over it with the night
                 // weight, so the two cross-fade with the clock.
                 spriteBatch.Draw(tt1, TexState.rect_tt, Color.White);
-                spriteBatch.Draw(tt2, TexState.rect_tt, Color.White * fade);
+                spriteBatch.Draw(tt2, TexState.rect_tt, Color.White * nightAlpha);
                 renderManager.Draw(renderData);
             }
 
@@ -777,8 +777,8 @@ namespace TagGame
                     if (loaded)
                     {
                         spriteBatch.Draw(copyright, TexState.rect_cr, Color.White);
-                        spriteBatch.Draw(ps, TexState.rect_ps, Color.White * psAlpha * (1.0f - fade));
-                        spriteBatch.Draw(ps2, TexState.rect_ps, Color.White * psAlpha * fade);
+                        spriteBatch.Draw(ps, TexState.rect_ps, Color.White * psAlpha * (1.0f - nightAlpha));
+                        spriteBatch.Draw(ps2, TexState.rect_ps, Color.White * psAlpha * nightAlpha);
                     }
                     break;
                 case Scene.TitleSelect:
@@ -791,7 +791,7 @@ namespace TagGame
 
             // The menu is drawn every frame through UserDraw; it only shows once Run has enabled
             // it.
-            select.SetNightAlpha(fade);
+            select.SetNightAlpha(nightAlpha);
 
             select.UserDraw();
 
